@@ -1,0 +1,9 @@
+/// <summary>
+/// Life stages of a creature.
+/// </summary>
+public enum Age
+{
+    Kid,
+    Teen,
+    Adult,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// The three mana colours used in battle.
+/// </summary>
+public enum BattleManaTypes
+{
+    Blue,
+    Red,
+    Green
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// No behaviour of its own.
+/// </summary>
+public class BonusesView : MonoBehaviour
+{
+    public BonusesView()
+    {
+    }
+}

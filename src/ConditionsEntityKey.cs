@@ -1,0 +1,8 @@
+/// <summary>
+/// Which entity a condition reads.
+/// </summary>
+public enum ConditionsEntityKey
+{
+    None,
+    Pet
+}

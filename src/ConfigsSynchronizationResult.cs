@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether configs were loaded anew or were already current.
+/// </summary>
+public enum ConfigsSynchronizationResult
+{
+    Loaded,
+    Actual
+}

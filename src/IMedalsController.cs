@@ -1,0 +1,7 @@
+/// <summary>
+/// Shows details of a medal.
+/// </summary>
+public interface IMedalsController
+{
+    void ShowMedalInfo(Medal medal);
+}

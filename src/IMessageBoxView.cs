@@ -1,0 +1,7 @@
+/// <summary>
+/// Fills a view from a message box model.
+/// </summary>
+public interface IMessageBoxView
+{
+  void InitializeView(MessageBox message);
+}

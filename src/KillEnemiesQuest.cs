@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Quest variant with no extra fields.
+/// </summary>
+public class KillEnemiesQuest : Quest
+{
+
+}

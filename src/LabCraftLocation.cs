@@ -1,0 +1,9 @@
+using games.BattleForNiria.Client.Networking;
+
+public class LabCraftLocation : Location
+{
+    public override void ChangeClientState()
+    {
+        PhotonServer.Instance.GetStrategy<CommonAuthorisedStrategy>().EnterToLab();
+    }
+}

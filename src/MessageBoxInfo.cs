@@ -1,0 +1,15 @@
+/// <summary>
+/// Base data for dialogs that can offer sharing. ShareText is what gets posted.
+/// </summary>
+public class MessageBoxInfo : MessageBoxViewData
+{
+    public MessageBoxInfo(string text, bool share, string shareText) : base(text)
+    {
+        Share = share;
+        ShareText = shareText;
+    }
+
+    public bool Share { get; private set; }
+
+    public string ShareText { get; private set; }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Categories of news entries.
+/// </summary>
+public enum NewsType
+{
+	Info,
+	Promotion,
+	Update
+}

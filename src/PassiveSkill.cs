@@ -1,0 +1,15 @@
+/// <summary>
+/// Passive skills have no usage condition, so they always validate.
+/// </summary>
+public class PassiveSkill : Skill
+{
+    public PassiveSkill(string id, string name, string description, int level, int maxLevel, IEffect effect, int cost, int petLevel) 
+        : base(id, name, description, level, maxLevel, effect, cost, petLevel)
+    {
+    }
+
+    public override bool Validate(ContextData context)
+    {
+        return true;
+    }
+}

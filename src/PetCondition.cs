@@ -1,0 +1,19 @@
+public class PetCondition : NCalcEntityCondition
+{
+    public PetCondition(string nCalcExpression)
+        : base(nCalcExpression)
+    {
+
+    }
+
+    public override bool Check(ContextData context)
+    {
+        // Every pet passes, whatever the expression says.
+        return true;
+    }
+
+    protected override string EntityKey
+    {
+        get { return ConditionsEntityKey.Pet.ToString(); }
+    }
+}

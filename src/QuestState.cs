@@ -1,0 +1,10 @@
+/// <summary>
+/// Progress stages of a quest.
+/// </summary>
+public enum QuestState
+{
+    Open,
+    InProgress,
+    Finished,
+    Unavailable
+}
