@@ -1,0 +1,7 @@
+namespace Games.BattleForNiria.Common
+{
+    public enum ProfileSetupOperationsEnum : byte
+    {
+        CreatePet = 11
+    }
+}

@@ -1,0 +1,7 @@
+namespace Games.BattleForNiria.Common
+{
+    public enum StoreId : byte
+    {
+        Google = 1
+    }
+}
