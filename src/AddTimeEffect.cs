@@ -1,6 +1,5 @@
 using System;
 using games.BattleForNiria.Client;
-using games.BattleForNiria.Common;
 
 /// <summary>
 /// This effect {One minute!} adds time to match-three mini - game.

@@ -1,4 +1,3 @@
-using games.BattleForNiria.Common.Networking;
 
 /// <summary>
 /// Информация о враге вицинее на арене

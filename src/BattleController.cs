@@ -2,12 +2,7 @@ using System;
 using System.Linq;
 
 using games.BattleForNiria.Client.Networking;
-using games.BattleForNiria.Core.Business.Items;
-using games.BattleForNiria.Core.Business.Pets;
-using games.BattleForNiria.Core.Business.Skills;
-using games.BattleForNiria.Core.Strategy;
 
-using Match3Testing;
 
 /// <summary>
 /// Bridges the match-3 view and the battle network strategy: local moves are sent to the server,

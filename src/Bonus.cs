@@ -1,5 +1,4 @@
 using games.BattleForNiria.Client;
-using games.BattleForNiria.Common;
 
 /// <summary>
 /// Power that costs pet energy: usable only when the pet has at least that much energy, and spends

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using games.BattleForNiria.Core.Business.Items;
 using games.BattleForNiria.Client.Networking;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using games.BattleForNiria.Client;
-using games.BattleForNiria.Common;
 
 /// <summary>
 /// Raises attack with effects by the amount configured for the skill level.

@@ -1,6 +1,5 @@
 using System;
 using games.BattleForNiria.Client;
-using games.BattleForNiria.Common;
 
 /// <summary>
 /// This class {storm} cleans the field in match-three mini game.

@@ -3,6 +3,6 @@
 /// </summary>
 public enum ConfigsSynchronizationResult
 {
-    Loaded,
+    Updated,
     Actual
 }

@@ -1,5 +1,4 @@
 using games.BattleForNiria.Client;
-using games.BattleForNiria.Common;
 
 /// <summary>
 /// Removes every stone of one configured type.

@@ -1,7 +1,6 @@
 using System;
 using games.BattleForNiria.Client;
 using games.BattleForNiria.Client.Networking;
-using games.BattleForNiria.Common;
 
 /// <summary>
 /// This effect destroys stones in row and column.

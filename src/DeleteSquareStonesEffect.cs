@@ -1,7 +1,6 @@
 using System;
 using games.BattleForNiria.Client;
 using games.BattleForNiria.Client.Networking;
-using games.BattleForNiria.Common;
 
 /// <summary>
 /// This class deletes stone and 3x3 square around this stone.

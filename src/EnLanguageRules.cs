@@ -1,4 +1,3 @@
-using games.BattleForNiria.Common;
 
 public class EnLanguageRules : ILanguageRules
 {

@@ -82,7 +82,7 @@ public class FiveDaysView : MonoBehaviour, IMessageBoxView
 			// The localized text takes two arguments: the day count as text and the reward.
 			return string.Format( result, this.BonusDay.ToDaysString(), item.Name );
 		}
-		else if( bonus.Type == BonusConfigurationType.Money )
+		else if( bonus.Type == BonusConfigurationType.RealMoney )
 		{
 			// Money bonuses fill the first Money amount and VirtualMoney bonuses the second.
 			Money money = new Money( (int)bonus.Content, 0 );
@@ -121,7 +121,7 @@ public class FiveDaysView : MonoBehaviour, IMessageBoxView
 			{
 				container = (GameObject) Instantiate(Resources.Load("Items/" + bonus.Content));
 			}
-			else if(bonus.Type == BonusConfigurationType.Money)
+			else if(bonus.Type == BonusConfigurationType.RealMoney)
 			{
 				container = (GameObject) Instantiate(Resources.Load("FiveDay/Diamond"));
 				

@@ -31,6 +31,15 @@ public class Genom
     /// <value>The detail identifier.</value>
     public int DetailId { get; set; }
 
+    /// <summary>
+    /// Derived from Gender, where Gender.Mob marks a mob. Internal, so GetProperties leaves it out
+    /// of the genome string.
+    /// </summary>
+    internal PetType PetType
+    {
+        get { return Gender == (int)global::Gender.Mob ? PetType.Mob : PetType.Pet; }
+    }
+
     public Genom()
     {
 

@@ -109,7 +109,7 @@ public class GlobalBottomMenuView : MonoBehaviour
     #region Public methods
     /// <summary>
     /// Tower is entered with the argument 1. Portal loads its own level behind the loading lock
-    /// instead of going through LocationManager. Undefined does nothing.
+    /// instead of going through LocationManager. Unknown does nothing.
     /// </summary>
     public void LoadLocation(LocationNames targetLocation)
     {
@@ -122,7 +122,7 @@ public class GlobalBottomMenuView : MonoBehaviour
 			ScreenLocker.Lock(LocalizedData.GetString("Code.Common.Loading"));
             LevelLoader.LoadLevel("Portal");
         }
-        else if (targetLocation != LocationNames.Undefined)
+        else if (targetLocation != LocationNames.Unknown)
         {
             LocationManager.ChangeLocation(targetLocation, new object[] { });
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Games.BattleForNiria.Common.Enums;
 using UnityEngine;
 
 public class GridView : PackedSprite
@@ -802,7 +801,7 @@ public class GridView : PackedSprite
     private IEnumerator EmptyColumnsFound(EmptyCellsFoundEventArgs args)
     {
         var lowestItemsList = new List<Match3BaseItemView>();
-        foreach (var point in args.EmptyItemsList)
+        foreach (var point in args.EmptyCells)
         {
             var lowestItemInTheColumn = fieldView[point.x][point.y];
             for (int y = point.y; y >= 0; y--)
@@ -943,7 +942,7 @@ public class GridView : PackedSprite
     private IEnumerator PutDown(EmptyCellsFoundEventArgs args)
     {
         var jobber = new List<Match3BaseItemView>();
-        foreach (var point in args.EmptyItemsList)
+        foreach (var point in args.EmptyCells)
         {
             var aboveItem = fieldView[point.x][point.y];
             Match3BaseItemView prevView = null;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Common.Serialization.Shared;
 using UnityEngine;
 
 public class LabCraftingController : BaseItemController

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using games.BattleForNiria.Client.Networking;
-using games.BattleForNiria.Common;
 using UnityEngine;
 
 public class LabMiniGameLocation : Match3Location

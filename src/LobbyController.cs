@@ -2,9 +2,7 @@ using System.Collections;
 
 using UnityEngine;
 
-using games.BattleForNiria.Core.Business.Pets;
 using games.BattleForNiria.Client.Networking;
-using games.BattleForNiria.Core.Entities;
 
 /// <summary>
 /// Handles battle invitations in both directions. The rejected and confirmed flags are how server

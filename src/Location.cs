@@ -1,9 +1,6 @@
 using System;
-using Assets.Scripts.UI.Common;
 using System.Text;
 using games.BattleForNiria.Client.Networking;
-using games.BattleForNiria.Client.Physics;
-using Client.Physics.Entries;
 using UnityEngine;
 
 /// <summary>

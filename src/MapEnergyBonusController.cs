@@ -1,4 +1,3 @@
-using AssemblyCSharp;
 using games.BattleForNiria.Client.Networking;
 using JsonFx.Json;
 using System;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using EllaRiaUtils;
 
 /// <summary>
 /// Контроллер для мач3. Отвечает за взаимодействие сгенерированной модели поля, генерация объектов

@@ -59,6 +59,17 @@ public class Match3ItemView : Match3BaseItemView
 		StartCoroutine(DoDestroyAnimation());
 	}
 
+	/// <summary>
+	/// Leaves a star trace where the tile is, through its delete effect's emitter.
+	/// </summary>
+	public void SpendTraceOfStar()
+	{
+		if (deleteEffect != null)
+		{
+			deleteEffect.Boom();
+		}
+	}
+
 	private void FingerGestures_OnSwipe(Vector2 startPos, FingerGestures.SwipeDirection direction, float velocity)
 	{
 		// Every live tile gets every swipe, so each one raycasts and reacts only if the hit is its

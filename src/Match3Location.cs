@@ -1,5 +1,4 @@
 using games.BattleForNiria.Client.Networking;
-using games.BattleForNiria.Client.Physics;
 using Games.BattleForNiria.Common;
 
 /// <summary>

@@ -54,7 +54,7 @@ public class MessageBox
     /// Queues a dialog and returns it right away. The view is created later by the manager's
     /// polling, up to about 0.2 s afterwards.
     /// </summary>
-    public static MessageBox Show(MessageBoxViewData viewInitializer, bool important)
+    public static MessageBox Show(MessageBoxViewData viewInitializer, bool important = false)
     {
         // The manager has to exist before anything is queued, or nothing would ever process the
         // queue.

@@ -3,7 +3,7 @@
 /// </summary>
 public class MessageBoxInfo : MessageBoxViewData
 {
-    public MessageBoxInfo(string text, bool share, string shareText) : base(text)
+    public MessageBoxInfo(string text, bool share = false, string shareText = null) : base(text)
     {
         Share = share;
         ShareText = shareText;

@@ -24,7 +24,8 @@ public abstract class NCalcEntityCondition : ICondition
         var dictionary = context.Get<Dictionary<string, object>>(EntityKey);
         if (dictionary == null)
             throw new NullReferenceException("dictionary");
-        e.Parameters = dictionary;
+        foreach (var parameter in dictionary)
+            e.Parameters[parameter.Key] = parameter.Value;
         // The expression must yield a bool, or the cast throws.
         return (bool)e.Evaluate();
     }

@@ -1,5 +1,4 @@
 using games.BattleForNiria.Client;
-using games.BattleForNiria.Common;
 
 /// <summary>
 /// This class defines <c>Empty</c> effect, i.e. there is no effect

@@ -1,6 +1,5 @@
 using System;
 using games.BattleForNiria.Client;
-using games.BattleForNiria.Common;
 
 /// <summary>
 /// This class defines <c>Passive</c> effect, i.e. this effect cant be applied

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using games.BattleForNiria.Client;
-using games.BattleForNiria.Client.ContentLoadingCode;
 using UnityEngine;
 using games.BattleForNiria.Client.Networking;
 

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using games.BattleForNiria.Client;
-using games.BattleForNiria.Client.ContentLoadingCode;
 using games.BattleForNiria.Client.Networking;
-using games.BattleForNiria.Common;
 using UnityEngine;
 
 /// <summary>
@@ -272,6 +270,54 @@ public class PlayerPet : Pet, IDisposable
     public void ChargeMaxEnergy()
     {
         Energy = MaxEnergyWithEffects;
+    }
+
+    /// <summary>
+    /// Sets the stats with effects to the base stats plus the effects of the rigged items and the
+    /// owned medals.
+    /// </summary>
+    public void RecalculateEffects()
+    {
+        var impacts = new List<StatsImpact>();
+        if (Rigging != null)
+        {
+            foreach (RigItem item in Rigging.AssignedItems)
+            {
+                impacts.Add(item.Effects);
+            }
+        }
+
+        if (Medals != null)
+        {
+            foreach (Medal medal in Medals)
+            {
+                if (medal != null)
+                {
+                    impacts.Add(medal.Effects);
+                }
+            }
+        }
+
+        float attack = Attack;
+        float defence = Defence;
+        float health = Health;
+        int maxEnergy = MaxEnergy;
+        foreach (StatsImpact impact in impacts)
+        {
+            if (impact != null)
+            {
+                attack += impact["Attack"];
+                defence += impact["Defence"];
+                health += impact["Health"];
+                maxEnergy += impact["MaxEnergy"];
+            }
+        }
+
+        AttackWithEffects = attack;
+        DefenceWithEffects = defence;
+        HealthWithEffects = health;
+        MaxEnergyWithEffects = maxEnergy;
+        OnStatsUpdated();
     }
 
     /// <summary>

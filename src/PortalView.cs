@@ -60,7 +60,7 @@ public class PortalView : MonoBehaviour
 	void ExitPortal()
 	{
 		ScreenLocker.Lock(LocalizedData.GetString("Code.Common.Loading"));
-		if (Game.LastLocationName != LocationNames.Undefined)
+		if (Game.LastLocationName != LocationNames.Unknown)
 		{
 			LevelLoader.LoadLevel(Game.LastLocationName.ToString());
 		}

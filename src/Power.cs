@@ -1,6 +1,5 @@
 using System;
 using games.BattleForNiria.Client;
-using games.BattleForNiria.Common;
 
 /// <summary>
 /// Base for usable powers: subclasses decide validity, the effect decides applicability and does

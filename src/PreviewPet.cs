@@ -1,5 +1,4 @@
 using games.BattleForNiria.Client;
-using games.BattleForNiria.Client.ContentLoadingCode;
 
 /// <summary>
 /// Display-only pet: no events or timer, level changes do not rebuild stats.

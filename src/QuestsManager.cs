@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using games.BattleForNiria.Client.Networking;
-using games.BattleForNiria.Common.Data;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Common.Serialization.Shared;
 using UnityEngine;
 
 public class RecipeListItem : UIListItemContainer

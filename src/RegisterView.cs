@@ -1,5 +1,4 @@
 using games.BattleForNiria.Client.Networking;
-using games.BattleForNiria.Common;
 using UnityEngine;
 
 /// <summary>

@@ -1,10 +1,6 @@
 using UnityEngine;
 using games.BattleForNiria.Client.Networking;
-using games.BattleForNiria.Client.UI;
 using System;
-using games.BattleForNiria.Client.Physics;
-using Client.Physics.Entries;
-using games.BattleForNiria.Core;
 
 /// <summary>
 /// Draws one room of the pet's house, chosen by roomIndex, into the RoomSlotView objects found in
@@ -139,7 +135,7 @@ public class RoomView : MonoBehaviour
     /// Clears every slot before mounting, so items no longer in the house disappear; a slot index
     /// missing from the room makes GetSlotByIndex's result decide what happens.
     /// </summary>
-    public void RedrawRoom(games.BattleForNiria.Client.Physics.House house)
+    public void RedrawRoom(House house)
     {
         foreach (var item in roomSlotViews)
         {

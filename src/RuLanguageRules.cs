@@ -1,5 +1,4 @@
 using System;
-using games.BattleForNiria.Common;
 
 public class RuLanguageRules : ILanguageRules
 {

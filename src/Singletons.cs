@@ -71,6 +71,11 @@ public class SoundPlayer : BaseGenericSingleton<SoundPlayer>
 
 	#endregion
 
+	public enum SoundID
+	{
+		ButtonClick
+	}
+
     protected override void Awake()
     {
         base.Awake();
@@ -87,6 +92,11 @@ public class SoundPlayer : BaseGenericSingleton<SoundPlayer>
 
 			Destroy(gameObject);
 		}
+	}
+
+	public static void PlaySound(SoundID sound)
+	{
+		PlaySound(sound.ToString());
 	}
 
 	public static void PlaySound(string soundName)

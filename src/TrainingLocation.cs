@@ -1,5 +1,4 @@
 using games.BattleForNiria.Client.Networking;
-using games.BattleForNiria.Client.Physics;
 
 /// <summary>
 /// Entering training is requested from the server and the scene loads on confirmation.

@@ -1,4 +1,3 @@
-using games.BattleForNiria.Common;
 
 /// <summary>
 /// This class stores data between tutorial scenes.

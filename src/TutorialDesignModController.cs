@@ -3,7 +3,6 @@ using System.Collections;
 
 using UnityEngine;
 
-using games.BattleForNiria.Client.Model;
 
 /// <summary>
 /// Tutorial room design mode: slides the UI and camera to target points and back, moves the pet far

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using games.BattleForNiria.Common;
 using UnityEngine;
 
 /// <summary>

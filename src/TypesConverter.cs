@@ -396,7 +396,7 @@ public static class TypesConverter
         Quest result = Game.Configuration.QuestsConfig.GetById(dto.Id).Clone();
         // Completion is the server flag; after progress is applied, every task of a completed
         // quest is set to its target, whatever the stored progress.
-        result.State = dto.IsCompleted ? QuestState.Complete : QuestState.Active;
+        result.State = dto.IsCompleted ? QuestState.Finished : QuestState.InProgress;
         if (dto.Progress != null)
         {
 	        foreach (ActionProgressDTO actionProgress in dto.Progress)

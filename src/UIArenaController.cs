@@ -1,7 +1,5 @@
 using System;
 using Games.BattleForNiria.Common;
-using Games.BattleForNiria.Common.AtomicActions;
-using Games.BattleForNiria.Common.PetActions;
 
 /// <summary>
 /// Arena screen: looks for opponents, starts battles and lists the top fighters.

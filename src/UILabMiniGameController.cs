@@ -1,6 +1,5 @@
 using UnityEngine;
 using Games.BattleForNiria.Common;
-using Assets.Scripts.Domain;
 
 /// <summary>
 /// Timed match-three mini-game in the lab with a day and month top-ten board; the score is the

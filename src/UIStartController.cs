@@ -314,7 +314,7 @@ public class UIStartController : UIBaseController
     {
         // The configuration is replaced only when the result is Updated. The screen is unlocked in
         // every case.
-        if (e.SynchronizationResult == ConfigSynchronizationResult.Updated)
+        if (e.SynchronizationResult == ConfigsSynchronizationResult.Updated)
         {
             Game.Configuration = e.Configuration;
         }

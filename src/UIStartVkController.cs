@@ -4,6 +4,7 @@ using UnityEngine;
 
 using VK;
 using VKError = VK.VKApi.VKError;
+using VKApi = VK.VKApi;
 using games.BattleForNiria.Client.Networking;
 using Debug = iPetLogger;
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
-using games.BattleForNiria.Client.Data;
-using games.BattleForNiria.Client.GameLogic;
 using Games.BattleForNiria.Common;
 using Games.BattleForNiria.Common.DataContracts;
 

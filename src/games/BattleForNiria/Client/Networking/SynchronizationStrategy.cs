@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using ExitGames.Client.Photon;
 using Games.BattleForNiria.Common.DataContracts;
-using Games.BattleForNiria.Common.ErrorHandling;
 
 namespace games.BattleForNiria.Client.Networking
 {

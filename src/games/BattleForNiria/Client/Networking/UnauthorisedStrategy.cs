@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Games.BattleForNiria.Common.DataContracts;
-using Games.BattleForNiria.Common.ErrorHandling;
 using Games.BattleForNiria.Common;
 using System.Text;
 
