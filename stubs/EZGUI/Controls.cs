@@ -138,7 +138,13 @@ public abstract class AutoSpriteControlBase : AutoSpriteBase, IUIObject
     private GameObject dropTarget;
     private string text = "";
 
-    public abstract EZTransitionList[] Transitions { get; set; }
+    private EZTransitionList[] transitions = new EZTransitionList[0];
+
+    public virtual EZTransitionList[] Transitions
+    {
+        get { return transitions; }
+        set { transitions = value; }
+    }
 
     public bool controlIsEnabled
     {
@@ -286,20 +292,6 @@ public class UIButton : AutoSpriteControlBase
     public string methodToInvoke = "";
 
     private CONTROL_STATE state;
-    private TextureAnim[] states = new TextureAnim[0];
-    private EZTransitionList[] transitions = new EZTransitionList[0];
-
-    public override TextureAnim[] States
-    {
-        get { return states; }
-        set { states = value; }
-    }
-
-    public override EZTransitionList[] Transitions
-    {
-        get { return transitions; }
-        set { transitions = value; }
-    }
 
     public CONTROL_STATE controlState
     {
@@ -343,20 +335,6 @@ public class UIRadioBtn : AutoSpriteControlBase
     public int radioGroup;
 
     private bool value;
-    private TextureAnim[] states = new TextureAnim[0];
-    private EZTransitionList[] transitions = new EZTransitionList[0];
-
-    public override TextureAnim[] States
-    {
-        get { return states; }
-        set { states = value; }
-    }
-
-    public override EZTransitionList[] Transitions
-    {
-        get { return transitions; }
-        set { transitions = value; }
-    }
 
     // Turning a button on turns off the other buttons of its group under the same parent.
     public bool Value
@@ -397,20 +375,6 @@ public class UIRadioBtn : AutoSpriteControlBase
 public class UIProgressBar : AutoSpriteControlBase
 {
     private float value;
-    private TextureAnim[] states = new TextureAnim[0];
-    private EZTransitionList[] transitions = new EZTransitionList[0];
-
-    public override TextureAnim[] States
-    {
-        get { return states; }
-        set { states = value; }
-    }
-
-    public override EZTransitionList[] Transitions
-    {
-        get { return transitions; }
-        set { transitions = value; }
-    }
 
     public float Value
     {
@@ -422,20 +386,6 @@ public class UIProgressBar : AutoSpriteControlBase
 public class UISlider : AutoSpriteControlBase
 {
     private float value;
-    private TextureAnim[] states = new TextureAnim[0];
-    private EZTransitionList[] transitions = new EZTransitionList[0];
-
-    public override TextureAnim[] States
-    {
-        get { return states; }
-        set { states = value; }
-    }
-
-    public override EZTransitionList[] Transitions
-    {
-        get { return transitions; }
-        set { transitions = value; }
-    }
 
     public float Value
     {

@@ -111,7 +111,13 @@ public abstract class AutoSpriteBase : SpriteBase
     private bool animating;
     private int stateIndex;
 
-    public abstract TextureAnim[] States { get; set; }
+    private TextureAnim[] states = new TextureAnim[0];
+
+    public virtual TextureAnim[] States
+    {
+        get { return states; }
+        set { states = value; }
+    }
 
     public int CurAnimIndex
     {
@@ -171,13 +177,6 @@ public abstract class AutoSpriteBase : SpriteBase
 
 public class PackedSprite : AutoSpriteBase
 {
-    private TextureAnim[] states = new TextureAnim[0];
-
-    public override TextureAnim[] States
-    {
-        get { return states; }
-        set { states = value; }
-    }
 }
 
 public class SpriteText : MonoBehaviour, IUseCamera
