@@ -19,6 +19,8 @@ public static class Program
             new GameServer().Start(int.Parse(serverAddress.Substring(serverAddress.LastIndexOf(':') + 1)));
         }
 
+        Application.LevelBuilders["StartMobile"] = BootScene.BuildStartMobile;
+        Application.LevelBuilders["StartVkontakte"] = BootScene.BuildStartVkontakte;
         BootScene.Build(serverAddress);
         foreach (BaseSingleton singleton in UnityEngine.Object.FindObjectsOfType(typeof(BaseSingleton)))
         {

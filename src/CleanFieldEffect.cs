@@ -21,10 +21,10 @@ public class CleanFieldEffect : IEffect
     /// <exception cref="System.ArgumentNullException">Argument cant be null</exception>
     public void Apply(ContextData context)
     {
-        // Calls GetAllPoints on the match-three controller; the result is not used here.
+        // Destroys every cell; in a battle, with no refill, this leaves no moves and the grid is replaced.
         AssertUtils.NotNull(context, "context");
         Match3Location location = context.Get<Match3Location>("Location");
-        location.Match3Controller.GetAllPoints();
+        location.Match3Controller.DestroyPoints(location.Match3Controller.GetAllPoints(), true);
     }
 
     /// <summary>

@@ -25,7 +25,7 @@ public class DeleteSquareStonesEffect : IEffect
         Point p = context.Get<Point>("Point");
         Match3Location location = context.Get<Match3Location>("Location");
         // The point is the centre of the 3x3 area.
-        location.Match3Controller.GetCubePoints(p);
+        location.Match3Controller.DestroyPoints(location.Match3Controller.GetCubePoints(p), true);
     }
 
     /// <summary>

@@ -316,6 +316,11 @@ public class Match3Controller : IDisposable
         match3.BeginDestruction(result, addPoints);
     }
 
+    public void DestroyPoints(List<Point> points, bool addPoints)
+    {
+        match3.BeginDestruction(points, addPoints);
+    }
+
     public List<Point> GetCrossPoints(Point center)
     {
         var result = new List<Point>();

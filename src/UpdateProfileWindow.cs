@@ -82,7 +82,7 @@ public class UpdateProfileWindow : MonoBehaviour
         // The text is lowercased before the check because the e-mail pattern accepts only
         // lowercase letters. An empty e-mail passes and is sent as empty.
         mail.text = mail.text.ToLower();
-        if (!string.IsNullOrEmpty(mail.Text) && !Regex.IsMatch(mail.Text, @"^[\_]*([a-z0-9]+(\.|\_*)?)+@([a-z][a-z0-9\-]+(\.|\-*\.))+[a-z]{2,6}$"))
+        if (!string.IsNullOrEmpty(mail.Text) && !Regex.IsMatch(mail.Text, @"^_*([a-z0-9]+(\.|_*)?)+@([a-z][a-z0-9\-]+(\.|\-*\.))+[a-z]{2,6}$"))
         {
             ShowError((string)LocalizedData.GetString("Code.UIStartController.IncorrectEmail"));
             return;

@@ -1,4 +1,4 @@
-// Stand-in for the game's Photon server: arena invitations, PvP and tower (mob) battles with fixed damage, and the fighters' top.
+// Stand-in for the game's Photon server: arena invitations, PvP and tower (mob) battles with fixed damage and mana per move, and the fighters' top.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,6 +11,8 @@ namespace GameServerStandIn
     {
         private const int StartHitPoints = 100;
         private const int Damage = 10;
+        // Mana of each colour a fighter gains per move.
+        private const int ManaPerMove = 1;
         private const short WinExperience = 10;
         private const short WinMoney = 10;
 
@@ -130,7 +132,9 @@ namespace GameServerStandIn
                 StartBattle(new Fighter { User = invitation.Inviter, Pet = invitation.Inviter.Pet }, new Fighter { User = user, Pet = user.Pet });
                 return;
             }
-            SendEvent(invitation.Inviter == user ? invitation.Invitee : invitation.Inviter, EventCodes.StartBattleRejected, new Dictionary<byte, object>());
+            // Both sides: the one who answered no waits for it to close its dialog (LobbyController).
+            SendEvent(invitation.Inviter, EventCodes.StartBattleRejected, new Dictionary<byte, object>());
+            SendEvent(invitation.Invitee, EventCodes.StartBattleRejected, new Dictionary<byte, object>());
         }
 
         private void CancelInvitations(User user)
@@ -196,6 +200,7 @@ namespace GameServerStandIn
             }
             Respond(session, op, 0);
             battle.Sides[1 - side].Stats.HitPoints -= Damage;
+            AddMana(battle.Sides[side].Stats, ManaPerMove);
             battle.Turn = 1 - side;
             for (int i = 0; i < 2; i++)
             {
@@ -214,6 +219,7 @@ namespace GameServerStandIn
             {
                 // The mob's move: fixed damage, sent as a turn timeout that gives the turn back.
                 battle.Sides[0].Stats.HitPoints -= Damage;
+                AddMana(battle.Sides[1].Stats, ManaPerMove);
                 battle.Turn = 0;
                 SendEvent(battle.Sides[0].User, EventCodes.BattleTurnTimeout, new Dictionary<byte, object>
                 {
@@ -252,6 +258,16 @@ namespace GameServerStandIn
                 Respond(session, op, (short)OperationReturnCodes.SkillNotAvaliable);
                 return;
             }
+            FighterStatsDTO stats = battle.Sides[side].Stats;
+            int[] cost = Catalog.SkillManaCosts[skillId][Math.Min(skill.Level, Catalog.SkillManaCosts[skillId].Count) - 1];
+            if (stats.RedStones < cost[0] || stats.GreenStones < cost[1] || stats.BlueStones < cost[2])
+            {
+                Respond(session, op, (short)OperationReturnCodes.SkillRequireMana);
+                return;
+            }
+            stats.RedStones -= cost[0];
+            stats.GreenStones -= cost[1];
+            stats.BlueStones -= cost[2];
             Respond(session, op, 0);
             for (int i = 0; i < 2; i++)
             {
@@ -370,6 +386,13 @@ namespace GameServerStandIn
                 .Take(10)
                 .ToList();
             return top.Select((w, i) => new FighterRatingDTO { Pet = Store.FindByPetId(w.PetId).Pet, ELO = w.Wins, Position = i + 1 }).ToList();
+        }
+
+        private static void AddMana(FighterStatsDTO stats, int amount)
+        {
+            stats.RedStones += amount;
+            stats.GreenStones += amount;
+            stats.BlueStones += amount;
         }
 
         private Battle FindBattle(User user)

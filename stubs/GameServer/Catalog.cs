@@ -26,6 +26,15 @@ namespace GameServerStandIn
         public string ItemId { get; set; }
     }
 
+    public class QuestTaskTarget
+    {
+        public ActionType Type { get; set; }
+
+        public string TargetId { get; set; }
+
+        public int TargetProgress { get; set; }
+    }
+
     public class Catalog
     {
         // The eight sections GameConfiguration(version, content) reads, in its order.
@@ -43,11 +52,13 @@ namespace GameServerStandIn
             RecipeItems = new Dictionary<string, CraftingRecipeDTO>();
             ElixirHealth = new Dictionary<string, int>();
             SkillCosts = new Dictionary<string, List<int>>();
+            SkillManaCosts = new Dictionary<string, List<int[]>>();
             ActiveSkills = new HashSet<string>();
             Medals = new Dictionary<string, Price>();
             MedalRequirements = new Dictionary<string, string>();
             CraftingRules = new List<CraftingRecipeDTO>();
             QuestIds = new HashSet<string>();
+            QuestTasks = new Dictionary<string, List<QuestTaskTarget>>();
             Mobs = new List<KeyValuePair<int, string>>();
             VisitBonuses = new Dictionary<int, VisitBonus>();
             HouseSlots = new Dictionary<int, string>();
@@ -98,6 +109,8 @@ namespace GameServerStandIn
             foreach (var skill in JObject.Parse(sections[2]).Properties())
             {
                 SkillCosts[skill.Name] = skill.Value["Levels"].Select(level => (int?)level["Cost"] ?? 0).ToList();
+                SkillManaCosts[skill.Name] = skill.Value["Levels"]
+                    .Select(level => new[] { "Red", "Green", "Blue" }.Select(colour => (int?)level["ManaCost"]?[colour] ?? 0).ToArray()).ToList();
                 if ((bool?)skill.Value["Active"] == true)
                 {
                     ActiveSkills.Add(skill.Name);
@@ -137,6 +150,12 @@ namespace GameServerStandIn
             foreach (var quest in JObject.Parse(sections[7])["Quests"])
             {
                 QuestIds.Add((string)quest["Id"]);
+                QuestTasks[(string)quest["Id"]] = quest["Tasks"].Select(task => new QuestTaskTarget
+                {
+                    Type = (ActionType)Enum.Parse(typeof(ActionType), (string)task["TaskType"]),
+                    TargetId = (string)task["TargetId"],
+                    TargetProgress = (int?)task["TargetProgress"] ?? 0
+                }).ToList();
             }
 
             foreach (var mob in JObject.Parse(read("English/MobsConfig"))["Mobs"])
@@ -173,6 +192,9 @@ namespace GameServerStandIn
         // Cost of each level, level 1 first.
         public Dictionary<string, List<int>> SkillCosts { get; private set; }
 
+        // Skill id -> per level the mana cost {red, green, blue}.
+        public Dictionary<string, List<int[]>> SkillManaCosts { get; private set; }
+
         public HashSet<string> ActiveSkills { get; private set; }
 
         public Dictionary<string, Price> Medals { get; private set; }
@@ -183,6 +205,9 @@ namespace GameServerStandIn
         public List<CraftingRecipeDTO> CraftingRules { get; private set; }
 
         public HashSet<string> QuestIds { get; private set; }
+
+        // The tasks of each quest, in the config's order.
+        public Dictionary<string, List<QuestTaskTarget>> QuestTasks { get; private set; }
 
         // Tower level and mob id.
         public List<KeyValuePair<int, string>> Mobs { get; private set; }

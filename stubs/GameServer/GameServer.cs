@@ -48,6 +48,7 @@ namespace GameServerStandIn
         private const byte EnterToBankOperation = 228;
         private const byte GetPetFriendsOperation = 227;
         private const byte UpdateUserFriendsOperation = 226;
+        private const byte EnterToTrainingOperation = 225;
         private const byte NewsOperation = 160;
 
         private const byte AwardLabGamePlayerEvent = 235;
@@ -62,6 +63,7 @@ namespace GameServerStandIn
         private static bool typesRegistered;
 
         private readonly Dictionary<string, List<Session>> chatRooms = new Dictionary<string, List<Session>>();
+        private readonly Dictionary<string, int[]> questProgress = new Dictionary<string, int[]>();
         private PhotonListener listener;
 
         public GameServer(string configsDirectory = null)
@@ -70,6 +72,7 @@ namespace GameServerStandIn
             Catalog = new Catalog(configsDirectory ?? Path.Combine(AppContext.BaseDirectory, "Resources", "Configs"));
             Store = new Store();
             News = new List<NewsDTO>();
+            QuestRewards = new Dictionary<string, QuestRewardDTO>();
             StartRealMoney = 5;
             StartVirtualMoney = 500;
             SyncRoot = new object();
@@ -83,9 +86,16 @@ namespace GameServerStandIn
         // News answered to the News operation (those newer than the client's date).
         public List<NewsDTO> News { get; private set; }
 
+        // Rewards sent when progress finishes a quest's tasks, by quest id (none if absent).
+        public Dictionary<string, QuestRewardDTO> QuestRewards { get; private set; }
+
         public int StartRealMoney { get; set; }
 
         public int StartVirtualMoney { get; set; }
+
+        // The client version the server accepts; null accepts any. Configs, registration and login from
+        // another version are answered InvalidClientVersion.
+        public string RequiredClientVersion { get; set; }
 
         // The listener's lock: every request is handled while it is held.
         public object SyncRoot { get; private set; }
@@ -236,8 +246,9 @@ namespace GameServerStandIn
             }
         }
 
-        // Event QuestsProgressUpdated. The progress is stored in the given quest (if any), replacing
-        // an entry of the same action type and target.
+        // Event QuestsProgressUpdated. The progress counts toward the quest's tasks as the client's
+        // QuestTask.ApplyUpdate counts it (ids under key 0, counts under key 1); when every task is
+        // finished, the quest is completed and its reward (QuestRewards, or none) sent as QuestCompleted.
         public bool UpdateQuestProgress(string userId, string questId, ActionProgressDTO progress)
         {
             lock (SyncRoot)
@@ -247,19 +258,25 @@ namespace GameServerStandIn
                 {
                     return false;
                 }
-                QuestDTO quest = user.Pet.Quests.FirstOrDefault(q => q.Id == questId);
-                if (quest != null)
-                {
-                    quest.Progress = quest.Progress ?? new List<ActionProgressDTO>();
-                    quest.Progress.RemoveAll(old => old.ActionType == progress.ActionType && Target(old) == Target(progress));
-                    quest.Progress.Add(progress);
-                }
                 Store.Touch(user);
-                return SendEvent(user, (byte)EventType.QuestsProgressUpdated, new Dictionary<byte, object>
+                bool sent = SendEvent(user, (byte)EventType.QuestsProgressUpdated, new Dictionary<byte, object>
                 {
                     { ParameterCode.ActionProgress, progress },
                     { ParameterCode.Timestamp, new DateTimeDTO(user.Timestamp) }
                 });
+                QuestDTO quest = user.Pet.Quests.FirstOrDefault(q => q.Id == questId);
+                List<QuestTaskTarget> tasks;
+                if (sent && quest != null && !quest.IsCompleted && Catalog.QuestTasks.TryGetValue(questId, out tasks) &&
+                    CountProgress(user.Id + "/" + questId, tasks, progress))
+                {
+                    QuestRewardDTO reward;
+                    if (!QuestRewards.TryGetValue(questId, out reward))
+                    {
+                        reward = new QuestRewardDTO { ChestItems = new List<ChestItemDTO>(), RigItems = new List<RigItemDTO>() };
+                    }
+                    CompleteQuest(userId, questId, reward);
+                }
+                return sent;
             }
         }
 
@@ -330,6 +347,12 @@ namespace GameServerStandIn
             var session = (Session)connection.Tag;
             Dictionary<byte, object> p = request.Parameters ?? new Dictionary<byte, object>();
             byte op = request.OperationCode;
+            if (RequiredClientVersion != null && (op == OperationCode.SyncClientConfigs || op == RegisterOperation || op == LoginOperation)
+                && Get<string>(p, ParameterCode.ClientVersion) != RequiredClientVersion)
+            {
+                Respond(session, op, (short)OperationReturnCode.InvalidClientVersion);
+                return;
+            }
             switch (op)
             {
                 case OperationCode.SyncClientConfigs:
@@ -375,8 +398,7 @@ namespace GameServerStandIn
                 case EnterToShopOperation:
                 case EnterToTowerOperation:
                 case EnterToBankOperation:
-                // EnterToTraining: CommonAuthorisedStrategy.EnterToTraining sends nothing yet; once it
-                // has an operation code, add its case here (RC 12 like the other locations).
+                case EnterToTrainingOperation:
                     Respond(session, op, StateChanged);
                     break;
                 case FindEnemyOperation:
@@ -677,15 +699,36 @@ namespace GameServerStandIn
             }
         }
 
-        private static string Target(ActionProgressDTO progress)
+        // Adds the progress to the quest's task counters; true when every task has reached its target.
+        private bool CountProgress(string key, List<QuestTaskTarget> tasks, ActionProgressDTO progress)
         {
-            object value;
-            if (progress.ContextData.InternalData.TryGetValue((byte)ContextDataParameters.ItemId, out value) ||
-                progress.ContextData.InternalData.TryGetValue((byte)ContextDataParameters.SkillId, out value))
+            int[] done;
+            if (!questProgress.TryGetValue(key, out done))
             {
-                return (GenericTypeDTO<string>)value;
+                done = new int[tasks.Count];
+                questProgress[key] = done;
             }
-            return null;
+            object id;
+            object count;
+            progress.ContextData.InternalData.TryGetValue((byte)ContextDataParameters.ItemId, out id);
+            progress.ContextData.InternalData.TryGetValue((byte)ContextDataParameters.CurrentProggress, out count);
+            for (int i = 0; i < tasks.Count; i++)
+            {
+                if (tasks[i].Type != progress.ActionType)
+                {
+                    continue;
+                }
+                if (progress.ActionType == ActionType.CollectItem)
+                {
+                    done[i] += count is GenericTypeDTO<int> amount ? (int)amount : 0;
+                }
+                else if (progress.ActionType == ActionType.VisitRoom || (id is GenericTypeDTO<string> target && (string)target == tasks[i].TargetId))
+                {
+                    done[i]++;
+                }
+                done[i] = Math.Min(done[i], tasks[i].TargetProgress);
+            }
+            return tasks.Select((task, i) => done[i] >= task.TargetProgress).All(finished => finished);
         }
 
         // Adds one item: a rig item to the first free bag slot, anything else to the chest. Null

@@ -1,7 +1,9 @@
-// Stand-in for the prime31 in-app billing plug-in for Android (IABAndroid, IABAndroidManager): no store is reached, so every purchase fails unpaid.
+// Stand-in for the prime31 in-app billing plug-in for Android (IABAndroid, IABAndroidManager): no store is reached, so every purchase fails unpaid on a later frame.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Runtime.CompilerServices;
+using UnityEngine;
 
 [assembly: InternalsVisibleTo("Tests")]
 
@@ -23,9 +25,10 @@ public static class IABAndroid
         BillingServiceRunning = false;
     }
 
+    // The store's answer reaches the game on a later frame, as the plug-in's messages from Java do.
     public static void purchaseProduct(string productId)
     {
-        IABAndroidManager.OnPurchaseFailed(productId, "Billing is not available: no store is reached, nothing was paid.");
+        IABAndroidBridge.Later(() => IABAndroidManager.OnPurchaseFailed(productId, "Billing is not available: no store is reached, nothing was paid."));
     }
 }
 
@@ -51,6 +54,32 @@ public static class IABAndroidManager
         if (purchaseSignatureVerifiedEvent != null)
         {
             purchaseSignatureVerifiedEvent(payload);
+        }
+    }
+}
+
+internal class IABAndroidBridge : MonoBehaviour
+{
+    private static readonly Queue<Action> pending = new Queue<Action>();
+    private static IABAndroidBridge bridge;
+
+    internal static void Later(Action answer)
+    {
+        if (bridge == null)
+        {
+            pending.Clear();
+            var go = new GameObject("IABAndroidManager");
+            DontDestroyOnLoad(go);
+            bridge = go.AddComponent<IABAndroidBridge>();
+        }
+        pending.Enqueue(answer);
+    }
+
+    private void Update()
+    {
+        for (int count = pending.Count; count > 0; count--)
+        {
+            pending.Dequeue()();
         }
     }
 }

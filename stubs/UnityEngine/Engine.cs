@@ -17,9 +17,13 @@
 //   Application.Levels                 level names, index = Application.loadedLevel (unknown names are appended).
 //   Application.platform / isEditor / isPlaying / isWebPlayer / systemLanguage   settable settings.
 //   Resources.Root, Resources.PrefabBuilders, Resources.PlaceholderTypes, PlayerPrefs.Folder   (see Resources.cs, PlayerPrefs.cs)
-//   Screen.width/height, Input.mousePosition, Input.SetMouseButton(int, bool)   (see Misc.cs)
-// Destroy, Application.LoadLevel and Application.Quit called inside a frame take effect at the end of that frame;
-// called by the host between frames they take effect at once (Destroy with a delay waits for its time).
+//   Screen.width/height, Input.mousePosition, Input.SetMouseButton(int, bool), Debug.isDebugBuild (default false),
+//   TouchScreenKeyboard.Last, LayerMask.LayerNames   (see Misc.cs, Math.cs)
+//   Camera.main is the first enabled camera on an active object tagged "MainCamera".
+// Timing: Destroy, Application.LoadLevel and Application.Quit called by scripts inside a frame take effect at the end of
+// that frame. Called by the host between frames they take effect at once. Called by scripts that the host set off between
+// frames (Awake/OnEnable inside the host's AddComponent/Instantiate, a level builder): Destroy takes effect when that host
+// call returns, LoadLevel and Quit at the end of the next frame. Destroy(obj, t) waits t seconds of scaled time.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -36,10 +40,10 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> routines = new List<Coroutine>();
         internal static int templateDepth;
-        internal const string InvokeName = "<Invoke>";
 
         private static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
-        private static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
+        private static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
+        private static int scriptDepth;
         private static string pendingLevel;
         private static bool quitRequested;
         private static float lastRealTime;
@@ -63,8 +67,7 @@ namespace UnityEngine
                 lastRealTime = real;
                 Time.frameCount++;
                 Time.deltaTime = step * Time.timeScale;
-                Time.time += Time.deltaTime;
-                Input.BeginFrame();
+                Time.timeValue += (double)step * Time.timeScale;
 
                 RunStarts();
                 Broadcast("Update", true);
@@ -128,7 +131,7 @@ namespace UnityEngine
             {
                 return;
             }
-            if (InFrame)
+            if (InFrame || scriptDepth > 0)
             {
                 quitRequested = true;
                 return;
@@ -162,7 +165,8 @@ namespace UnityEngine
             quitRequested = false;
             HasQuit = false;
             templateDepth = 0;
-            Time.time = 0f;
+            scriptDepth = 0;
+            Time.timeValue = 0.0;
             Time.deltaTime = 0f;
             Time.frameCount = 0;
             Time.timeScale = 1f;
@@ -206,13 +210,13 @@ namespace UnityEngine
         // Finds a method by name as Unity does: any access, most derived class first.
         internal static MethodInfo FindMethod(Type type, string name)
         {
-            string key = type.AssemblyQualifiedName + "|" + name;
+            (Type, string) key = (type, name);
             MethodInfo found;
             if (methodCache.TryGetValue(key, out found))
             {
                 return found;
             }
-            for (Type t = type; t != null && found == null; t = t.BaseType)
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
             {
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
@@ -243,6 +247,7 @@ namespace UnityEngine
                 args = new object[] { arg };
             }
             object result = null;
+            EnterScript();
             try
             {
                 result = m.Invoke(mb, args);
@@ -255,12 +260,32 @@ namespace UnityEngine
             {
                 Report(ex);
             }
+            finally
+            {
+                ExitScript();
+            }
             IEnumerator routine = result as IEnumerator;
             if (routine != null)
             {
                 StartCoroutine(mb, routine, name);
             }
             return true;
+        }
+
+        // While script code runs, Destroy / LoadLevel / Quit are deferred as in Unity; when the outermost script call
+        // made by the host between frames returns, the deferred destroys are done.
+        private static void EnterScript()
+        {
+            scriptDepth++;
+        }
+
+        private static void ExitScript()
+        {
+            scriptDepth--;
+            if (scriptDepth == 0 && !InFrame)
+            {
+                ProcessDestroys();
+            }
         }
 
         internal static void Report(Exception ex)
@@ -299,6 +324,7 @@ namespace UnityEngine
         {
             c.lastFrame = Time.frameCount;
             bool more;
+            EnterScript();
             try
             {
                 more = c.routine.MoveNext();
@@ -307,6 +333,10 @@ namespace UnityEngine
             {
                 more = false;
                 Report(ex);
+            }
+            finally
+            {
+                ExitScript();
             }
             if (c.done)
             {
@@ -374,30 +404,9 @@ namespace UnityEngine
             routines.RemoveAll(c => c.done);
         }
 
-        internal static IEnumerator InvokeLater(MonoBehaviour mb, string methodName, float delay, float repeatRate)
-        {
-            if (delay > 0f)
-            {
-                yield return new WaitForSeconds(delay);
-            }
-            else
-            {
-                yield return null;
-            }
-            while (true)
-            {
-                SendMessageTo(mb, methodName, null);
-                if (repeatRate < 0f)
-                {
-                    yield break;
-                }
-                yield return new WaitForSeconds(repeatRate);
-            }
-        }
-
         internal static void QueueDestroy(Object obj, float delay)
         {
-            if (delay <= 0f && !InFrame)
+            if (delay <= 0f && !InFrame && scriptDepth == 0)
             {
                 DestroyNow(obj);
                 return;
@@ -527,7 +536,7 @@ namespace UnityEngine
 
         internal static void RequestLevel(string name)
         {
-            if (InFrame)
+            if (InFrame || scriptDepth > 0)
             {
                 pendingLevel = name;
             }
@@ -552,6 +561,7 @@ namespace UnityEngine
             Action builder;
             if (Application.LevelBuilders.TryGetValue(name, out builder))
             {
+                EnterScript();
                 try
                 {
                     builder();
@@ -559,6 +569,10 @@ namespace UnityEngine
                 catch (Exception ex)
                 {
                     Report(ex);
+                }
+                finally
+                {
+                    ExitScript();
                 }
             }
             else
@@ -634,8 +648,6 @@ namespace UnityEngine
             List<GameObject> created = new List<GameObject>();
             GameObject root = CloneTree(source, map, created);
             root.name = source.name + "(Clone)";
-            root.tr.localPos = position ?? source.tr.position;
-            root.tr.localRot = rotation ?? source.tr.rotation;
             foreach (KeyValuePair<Object, Object> pair in map)
             {
                 Component from = pair.Key as Component;
@@ -644,6 +656,8 @@ namespace UnityEngine
                     CopyFields(from, (Component)pair.Value, map);
                 }
             }
+            root.tr.localPos = position ?? source.tr.position;
+            root.tr.localRot = rotation ?? source.tr.rotation;
             bool inScene = templateDepth == 0;
             foreach (GameObject go in created)
             {
@@ -692,7 +706,6 @@ namespace UnityEngine
             go.activeFlag = source.activeFlag;
             map[source] = go;
             map[source.tr] = go.tr;
-            source.tr.CopyTo(go.tr);
             foreach (Component c in source.components)
             {
                 if (c is Transform || c.isDestroyed)
@@ -715,7 +728,6 @@ namespace UnityEngine
 
         private static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
-            from.CopyTo(to);
             Assembly engine = typeof(Object).Assembly;
             for (Type t = from.GetType(); t != null && t != typeof(Component); t = t.BaseType)
             {
@@ -732,12 +744,13 @@ namespace UnityEngine
                     }
                 }
             }
+            from.CopyTo(to);
         }
 
         // Unity's serialization rule: public or [SerializeField], not [NonSerialized], of a serializable type.
         private static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0)
+            if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false))
             {
                 return false;
             }
@@ -793,6 +806,10 @@ namespace UnityEngine
                 }
                 return copy;
             }
+            if (value != null && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(Dictionary<,>))
+            {
+                return Activator.CreateInstance(value.GetType(), value);
+            }
             if (value != null && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
             {
                 IList copy = (IList)Activator.CreateInstance(value.GetType());
@@ -810,7 +827,13 @@ namespace UnityEngine
     {
         private static readonly Stopwatch clock = Stopwatch.StartNew();
 
-        public static float time { get; internal set; }
+        internal static double timeValue;
+
+        public static float time
+        {
+            get { return (float)timeValue; }
+        }
+
         public static float deltaTime { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1f;
@@ -820,10 +843,6 @@ namespace UnityEngine
             get { return (float)clock.Elapsed.TotalSeconds; }
         }
 
-        public static float timeSinceLevelLoad
-        {
-            get { return time; }
-        }
     }
 
     public sealed class Application

@@ -72,8 +72,6 @@ namespace UnityEngine
             get { return activeFlag; }
         }
 
-        public bool isStatic { get; set; }
-
         public Renderer renderer
         {
             get { return GetComponent<Renderer>(); }
@@ -87,16 +85,6 @@ namespace UnityEngine
         public Camera camera
         {
             get { return GetComponent<Camera>(); }
-        }
-
-        public Animation animation
-        {
-            get { return GetComponent<Animation>(); }
-        }
-
-        public AudioSource audio
-        {
-            get { return GetComponent<AudioSource>(); }
         }
 
         public void SetActiveRecursively(bool state)
@@ -138,11 +126,6 @@ namespace UnityEngine
                     mb.Deactivate();
                 }
             }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return tagValue == tag;
         }
 
         public static GameObject Find(string name)
@@ -218,12 +201,9 @@ namespace UnityEngine
             }
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                if (GetComponent(req.requiredType) == null)
                 {
-                    if (needed != null && GetComponent(needed) == null)
-                    {
-                        AddComponent(ConcreteType(needed));
-                    }
+                    AddComponent(ConcreteType(req.requiredType));
                 }
             }
             Component c = (Component)Activator.CreateInstance(ConcreteType(componentType), true);
@@ -268,29 +248,10 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-            {
-                if (!c.isDestroyed && c.GetType().Name == type)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
         public T[] GetComponents<T>() where T : Component
         {
             List<T> found = new List<T>();
             Collect(typeof(T), false, true, found);
-            return found.ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> found = new List<Component>();
-            Collect(type, false, true, found);
             return found.ToArray();
         }
 
@@ -367,34 +328,6 @@ namespace UnityEngine
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            if (!Broadcast(methodName, parameter) && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        private bool Broadcast(string methodName, object parameter)
-        {
-            bool found = Deliver(methodName, parameter);
-            foreach (Transform child in tr.children.ToArray())
-            {
-                found |= child.go.Broadcast(methodName, parameter);
-            }
-            return found;
         }
 
         private bool Deliver(string methodName, object value)

@@ -5,7 +5,6 @@
 // Input.SetMouseButton(button, pressed) (a press or release counts for GetMouseButtonDown/Up in the next frame run,
 // or in the current one when set inside a frame); TouchScreenKeyboard.Last with settable text and done.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 
@@ -13,14 +12,9 @@ namespace UnityEngine
 {
     public sealed class Debug
     {
-        public static bool isDebugBuild { get; set; } = true;
+        public static bool isDebugBuild { get; set; }
 
         public static void Log(object message)
-        {
-            Console.WriteLine(message);
-        }
-
-        public static void Log(object message, Object context)
         {
             Console.WriteLine(message);
         }
@@ -30,32 +24,14 @@ namespace UnityEngine
             Console.WriteLine("Warning: " + message);
         }
 
-        public static void LogWarning(object message, Object context)
-        {
-            LogWarning(message);
-        }
-
         public static void LogError(object message)
         {
             Console.WriteLine("Error: " + message);
         }
 
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
-        }
-
         public static void LogException(Exception exception)
         {
             Console.WriteLine("Exception: " + exception);
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color)
-        {
-        }
-
-        public static void Break()
-        {
         }
     }
 
@@ -67,11 +43,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; set; }
         public static bool multiTouchEnabled { get; set; } = true;
-
-        public static int touchCount
-        {
-            get { return 0; }
-        }
 
         public static void SetMouseButton(int button, bool pressed)
         {
@@ -91,10 +62,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void BeginFrame()
-        {
-        }
-
         public static bool GetMouseButton(int button)
         {
             return held[button] || downFrame[button] == Time.frameCount;
@@ -109,26 +76,6 @@ namespace UnityEngine
         {
             return upFrame[button] == Time.frameCount;
         }
-
-        public static bool GetKey(KeyCode key)
-        {
-            return false;
-        }
-
-        public static bool GetKeyDown(KeyCode key)
-        {
-            return false;
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return false;
-        }
-
-        public static float GetAxis(string axisName)
-        {
-            return 0f;
-        }
     }
 
     public sealed class Screen
@@ -136,14 +83,11 @@ namespace UnityEngine
         public static int width { get; set; } = 960;
         public static int height { get; set; } = 640;
         public static int sleepTimeout { get; set; }
-        public static float dpi { get; set; }
-        public static ScreenOrientation orientation { get; set; }
     }
 
     public sealed class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public sealed class Camera : Behaviour
@@ -152,11 +96,6 @@ namespace UnityEngine
         public bool orthographic { get; set; }
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; }
-        public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
         public static Camera main
         {
@@ -174,68 +113,31 @@ namespace UnityEngine
             }
         }
 
-        public static Camera[] allCameras
+        // Half the view height at depth z (camera space: x right, y up, z forward), over the whole screen.
+        private float HalfHeight(float z)
         {
-            get
-            {
-                List<Camera> found = new List<Camera>();
-                foreach (Object o in Engine.FindObjects(typeof(Camera), false))
-                {
-                    if (((Camera)o).enabled)
-                    {
-                        found.Add((Camera)o);
-                    }
-                }
-                return found.ToArray();
-            }
+            return orthographic ? orthographicSize : (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f) * z;
         }
 
-        public float pixelWidth
+        private static float Aspect
         {
-            get { return Screen.width * rect.width; }
-        }
-
-        public float pixelHeight
-        {
-            get { return Screen.height * rect.height; }
-        }
-
-        public float aspect
-        {
-            get { return pixelHeight > 0f ? pixelWidth / pixelHeight : 1f; }
-        }
-
-        // Camera-space point (x right, y up, z forward) for a screen point at depth z.
-        private Vector3 ScreenToLocal(Vector3 p)
-        {
-            float nx = (p.x - Screen.width * rect.x) / pixelWidth * 2f - 1f;
-            float ny = (p.y - Screen.height * rect.y) / pixelHeight * 2f - 1f;
-            float halfHeight = orthographic ? orthographicSize : (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f) * p.z;
-            return new Vector3(nx * halfHeight * aspect, ny * halfHeight, p.z);
+            get { return Screen.height > 0 ? (float)Screen.width / Screen.height : 1f; }
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            return transform.position + transform.rotation * ScreenToLocal(position);
+            float half = HalfHeight(position.z);
+            Vector3 local = new Vector3((position.x / Screen.width * 2f - 1f) * half * Aspect, (position.y / Screen.height * 2f - 1f) * half, position.z);
+            return transform.position + transform.rotation * local;
         }
 
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float halfHeight = orthographic ? orthographicSize : (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f) * local.z;
-            float nx = halfHeight != 0f ? local.x / (halfHeight * aspect) : 0f;
-            float ny = halfHeight != 0f ? local.y / halfHeight : 0f;
-            return new Vector3((nx + 1f) / 2f * pixelWidth + Screen.width * rect.x, (ny + 1f) / 2f * pixelHeight + Screen.height * rect.y, local.z);
-        }
-
-        public Vector3 ScreenToViewportPoint(Vector3 position)
-        {
-            return new Vector3((position.x - Screen.width * rect.x) / pixelWidth, (position.y - Screen.height * rect.y) / pixelHeight, position.z);
-        }
-
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            return ScreenToViewportPoint(WorldToScreenPoint(position));
+            float half = HalfHeight(local.z);
+            float nx = half != 0f ? local.x / (half * Aspect) : 0f;
+            float ny = half != 0f ? local.y / half : 0f;
+            return new Vector3((nx + 1f) / 2f * Screen.width, (ny + 1f) / 2f * Screen.height, local.z);
         }
 
         public Ray ScreenPointToRay(Vector3 position)
@@ -244,38 +146,35 @@ namespace UnityEngine
             {
                 return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane)), transform.forward);
             }
-            Vector3 far = ScreenToWorldPoint(new Vector3(position.x, position.y, 1f));
-            return new Ray(transform.position, far - transform.position);
+            Vector3 point = ScreenToWorldPoint(new Vector3(position.x, position.y, 1f));
+            return new Ray(transform.position, point - transform.position);
         }
     }
 
     public class Renderer : Component
     {
-        private Material ownMaterial;
+        private Material sharedMat;
+        private bool instanced;
 
         public bool enabled { get; set; } = true;
-        public bool isVisible
-        {
-            get { return enabled && gameObject.activeFlag; }
-        }
 
+        // As in Unity, reading material gives this renderer its own copy of the material it shares.
         public Material material
         {
             get
             {
-                if (ownMaterial == null)
+                if (!instanced)
                 {
-                    ownMaterial = new Material();
+                    sharedMat = sharedMat == null ? new Material() : new Material(sharedMat);
+                    instanced = true;
                 }
-                return ownMaterial;
+                return sharedMat;
             }
-            set { ownMaterial = value; }
-        }
-
-        public Material sharedMaterial
-        {
-            get { return material; }
-            set { material = value; }
+            set
+            {
+                sharedMat = value;
+                instanced = true;
+            }
         }
 
         // No meshes here: a renderer covers a unit cube at its transform, scaled.
@@ -287,6 +186,11 @@ namespace UnityEngine
                 return new Bounds(transform.position, new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
             }
         }
+
+        internal override void CopyTo(Component clone)
+        {
+            ((Renderer)clone).instanced = false;
+        }
     }
 
     public class MeshRenderer : Renderer
@@ -296,11 +200,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-
-        public Bounds bounds
-        {
-            get { return WorldBounds(); }
-        }
 
         internal virtual Bounds WorldBounds()
         {
@@ -312,7 +211,7 @@ namespace UnityEngine
         {
             hitInfo = new RaycastHit();
             float d;
-            if (!enabled || !WorldBounds().IntersectRay(ray, out d) || d > distance)
+            if (!enabled || !gameObject.activeFlag || !WorldBounds().IntersectRay(ray, out d) || d > distance)
             {
                 return false;
             }
@@ -327,7 +226,6 @@ namespace UnityEngine
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
-        public bool isTrigger { get; set; }
 
         internal override Bounds WorldBounds()
         {
@@ -338,47 +236,21 @@ namespace UnityEngine
 
     public sealed class Physics
     {
+        // Nearest hit among the enabled colliders of active objects (boxes, axis-aligned).
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-        {
-            return Raycast(ray, out hitInfo, float.PositiveInfinity, -1);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-        {
-            return Raycast(ray, out hitInfo, distance, -1);
-        }
-
-        // Nearest enabled collider on an active object whose layer is in layerMask.
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
         {
             hitInfo = new RaycastHit();
             bool found = false;
             foreach (Object o in Engine.FindObjects(typeof(Collider), false))
             {
-                Collider c = (Collider)o;
                 RaycastHit hit;
-                if ((layerMask & (1 << c.gameObject.layer)) != 0 && c.Raycast(ray, out hit, distance) && (!found || hit.distance < hitInfo.distance))
+                if (((Collider)o).Raycast(ray, out hit, float.PositiveInfinity) && (!found || hit.distance < hitInfo.distance))
                 {
                     hitInfo = hit;
                     found = true;
                 }
             }
             return found;
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
-        {
-            List<RaycastHit> hits = new List<RaycastHit>();
-            foreach (Object o in Engine.FindObjects(typeof(Collider), false))
-            {
-                Collider c = (Collider)o;
-                RaycastHit hit;
-                if ((layerMask & (1 << c.gameObject.layer)) != 0 && c.Raycast(ray, out hit, distance))
-                {
-                    hits.Add(hit);
-                }
-            }
-            return hits.ToArray();
         }
     }
 
@@ -388,64 +260,28 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public float time { get; set; }
-        public bool mute { get; set; }
-        public bool isPlaying { get; private set; }
 
         public void Play()
         {
-            isPlaying = clip != null;
-        }
-
-        public void Stop()
-        {
-            isPlaying = false;
-            time = 0f;
-        }
-
-        public void Pause()
-        {
-            isPlaying = false;
         }
 
         public void PlayOneShot(AudioClip clip)
-        {
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
         {
         }
     }
 
     public sealed class AudioListener : Behaviour
     {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 
-    public sealed class Animation : Behaviour, IEnumerable
+    public sealed class Animation : Behaviour
     {
         private readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
-        private string playing;
-
-        public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
-        public WrapMode wrapMode { get; set; }
-
-        public bool isPlaying
-        {
-            get { return playing != null; }
-        }
 
         public void AddClip(AnimationClip clip, string newName)
         {
             clips[newName] = clip;
-        }
-
-        public void RemoveClip(string clipName)
-        {
-            clips.Remove(clipName);
         }
 
         public AnimationClip GetClip(string name)
@@ -454,95 +290,22 @@ namespace UnityEngine
             return clips.TryGetValue(name, out found) ? found : null;
         }
 
-        public int GetClipCount()
-        {
-            return clips.Count;
-        }
-
-        public bool Play()
-        {
-            if (clip == null)
-            {
-                return false;
-            }
-            playing = clip.name;
-            return true;
-        }
-
-        public bool Play(string animation)
-        {
-            return Play(animation, AnimationPlayMode.Stop);
-        }
-
+        // Nothing is animated here; Play only tells whether the clip is known.
         public bool Play(string animation, AnimationPlayMode mode)
         {
-            if (!clips.ContainsKey(animation))
-            {
-                return false;
-            }
-            playing = animation;
-            return true;
-        }
-
-        public void CrossFade(string animation)
-        {
-            Play(animation);
-        }
-
-        public bool IsPlaying(string name)
-        {
-            return playing == name;
+            return clips.ContainsKey(animation);
         }
 
         public void Stop()
         {
-            playing = null;
-        }
-
-        public void Stop(string name)
-        {
-            if (playing == name)
-            {
-                playing = null;
-            }
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return clips.Values.GetEnumerator();
-        }
-    }
-
-    public class GUIStyle
-    {
-        public GUIStyle()
-        {
-        }
-
-        public GUIStyle(string name)
-        {
-            this.name = name;
-        }
-
-        public string name { get; set; }
-
-        public static implicit operator GUIStyle(string str)
-        {
-            return new GUIStyle(str);
         }
     }
 
     public class GUI
     {
         public static GUISkin skin { get; set; }
-        public static Color color { get; set; } = Color.white;
-        public static bool enabled { get; set; } = true;
 
-        public static void Label(Rect position, string text)
-        {
-        }
-
-        public static void Label(Rect position, string text, GUIStyle style)
+        public static void Label(Rect position, string text, string style)
         {
         }
 
@@ -550,105 +313,63 @@ namespace UnityEngine
         {
             return false;
         }
-
-        public static bool Button(Rect position, string text, GUIStyle style)
-        {
-            return false;
-        }
-
-        public static void DrawTexture(Rect position, Texture image)
-        {
-        }
     }
 
-    // No network: file:// URLs are read from disk; anything else completes at once with an error and a blank texture.
-    public sealed class WWW : IDisposable
+    // No network: a file:// URL is read from disk; any other URL completes at once with an error. The texture is blank.
+    public sealed class WWW
     {
-        private readonly byte[] data;
-
         public WWW(string url)
         {
-            this.url = url;
             try
             {
-                if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
-                {
-                    data = File.ReadAllBytes(new Uri(url).LocalPath);
-                }
-                else
+                if (!url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
                 {
                     error = "Couldn't resolve host: no network in this stand-in (" + url + ")";
+                }
+                else if (!File.Exists(new Uri(url).LocalPath))
+                {
+                    error = "Couldn't open file " + url;
                 }
             }
             catch (Exception ex)
             {
                 error = ex.Message;
             }
-            data = data ?? new byte[0];
+            texture = new Texture2D();
+            texture.name = url;
         }
 
-        public string url { get; private set; }
         public string error { get; private set; }
+        public Texture2D texture { get; private set; }
 
         public bool isDone
         {
             get { return true; }
         }
-
-        public float progress
-        {
-            get { return 1f; }
-        }
-
-        public byte[] bytes
-        {
-            get { return data; }
-        }
-
-        public string text
-        {
-            get { return System.Text.Encoding.UTF8.GetString(data); }
-        }
-
-        public Texture2D texture
-        {
-            get
-            {
-                Texture2D t = new Texture2D();
-                t.name = url;
-                return t;
-            }
-        }
-
-        public void Dispose()
-        {
-        }
     }
 
     public sealed class TouchScreenKeyboard
     {
+        // The keyboard opened last, for the host to type into (set text, then done).
         public static TouchScreenKeyboard Last { get; private set; }
 
         public string text { get; set; }
         public bool done { get; set; }
-        public bool active { get; set; }
 
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure, bool alert)
         {
-            TouchScreenKeyboard keyboard = new TouchScreenKeyboard();
-            keyboard.text = text;
-            keyboard.active = true;
-            Last = keyboard;
-            return keyboard;
+            Last = new TouchScreenKeyboard();
+            Last.text = text;
+            return Last;
         }
     }
 
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute
     {
     }
 
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Field)]
     public sealed class HideInInspector : Attribute
     {
     }
@@ -656,26 +377,11 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0;
-        public Type m_Type1;
-        public Type m_Type2;
+        internal readonly Type requiredType;
 
         public RequireComponent(Type requiredComponent)
         {
-            m_Type0 = requiredComponent;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
+            requiredType = requiredComponent;
         }
     }
 
@@ -684,26 +390,15 @@ namespace UnityEngine
     {
         public ContextMenu(string name)
         {
-            menuItem = name;
         }
-
-        public string menuItem { get; private set; }
     }
 
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Class)]
     public sealed class AddComponentMenu : Attribute
     {
         public AddComponentMenu(string menuName)
         {
-            componentMenu = menuName;
         }
-
-        public string componentMenu { get; private set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
-    public sealed class ExecuteInEditMode : Attribute
-    {
     }
 
     public enum Space
@@ -718,23 +413,13 @@ namespace UnityEngine
         DontRequireReceiver = 1
     }
 
-    // Immediate is not in Unity's enum; the project uses it (a slip for Stop), so it is kept here as a value of its own.
+    // Immediate is not in Unity's enum; the project uses it (a slip for Stop), so it is a value of its own here.
     public enum AnimationPlayMode
     {
         Stop = 0,
         Queue = 1,
         Mix = 2,
         Immediate = 3
-    }
-
-    public enum WrapMode
-    {
-        Default = 0,
-        Once = 1,
-        Clamp = 1,
-        Loop = 2,
-        PingPong = 4,
-        ClampForever = 8
     }
 
     public enum RuntimePlatform
@@ -746,8 +431,7 @@ namespace UnityEngine
         WindowsWebPlayer = 5,
         WindowsEditor = 7,
         IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13
+        Android = 11
     }
 
     public enum SystemLanguage
@@ -770,6 +454,7 @@ namespace UnityEngine
         German = 15,
         Greek = 16,
         Hebrew = 17,
+        Hungarian = 18,
         Icelandic = 19,
         Indonesian = 20,
         Italian = 21,
@@ -791,42 +476,11 @@ namespace UnityEngine
         Turkish = 37,
         Ukrainian = 38,
         Vietnamese = 39,
-        Hungarian = 18,
         Unknown = 40
     }
 
     public enum TouchScreenKeyboardType
     {
-        Default = 0,
-        ASCIICapable = 1,
-        NumbersAndPunctuation = 2,
-        URL = 3,
-        NumberPad = 4,
-        PhonePad = 5,
-        NamePhonePad = 6,
-        EmailAddress = 7
-    }
-
-    public enum ScreenOrientation
-    {
-        Unknown = 0,
-        Portrait = 1,
-        PortraitUpsideDown = 2,
-        LandscapeLeft = 3,
-        LandscapeRight = 4,
-        AutoRotation = 5
-    }
-
-    public enum KeyCode
-    {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
-        Mouse0 = 323,
-        Mouse1 = 324,
-        Mouse2 = 325
+        Default = 0
     }
 }

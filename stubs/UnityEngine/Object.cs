@@ -64,7 +64,7 @@ namespace UnityEngine
         public override bool Equals(object other)
         {
             Object o = other as Object;
-            if (o == null && other != null)
+            if (ReferenceEquals(o, null) && other != null)
             {
                 return false;
             }
@@ -79,11 +79,6 @@ namespace UnityEngine
         public override string ToString()
         {
             return name + " (" + GetType().FullName + ")";
-        }
-
-        public int GetInstanceID()
-        {
-            return base.GetHashCode();
         }
 
         public static void Destroy(Object obj)
@@ -103,11 +98,6 @@ namespace UnityEngine
         public static void DestroyObject(Object obj)
         {
             Destroy(obj, 0f);
-        }
-
-        public static void DestroyObject(Object obj, float t)
-        {
-            Destroy(obj, t);
         }
 
         public static void DestroyImmediate(Object obj)
@@ -195,16 +185,6 @@ namespace UnityEngine
             get { return GetComponent<Camera>(); }
         }
 
-        public Animation animation
-        {
-            get { return GetComponent<Animation>(); }
-        }
-
-        public AudioSource audio
-        {
-            get { return GetComponent<AudioSource>(); }
-        }
-
         internal override string GetName()
         {
             return go != null ? go.name : base.GetName();
@@ -222,11 +202,6 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string tag)
-        {
-            return go != null && go.tag == tag;
-        }
-
         public T GetComponent<T>() where T : Component
         {
             return go != null ? go.GetComponent<T>() : null;
@@ -237,29 +212,14 @@ namespace UnityEngine
             return go != null ? go.GetComponent(type) : null;
         }
 
-        public Component GetComponent(string type)
-        {
-            return go != null ? go.GetComponent(type) : null;
-        }
-
         public T[] GetComponents<T>() where T : Component
         {
             return go != null ? go.GetComponents<T>() : new T[0];
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            return go != null ? go.GetComponents(type) : new Component[0];
-        }
-
         public T GetComponentInChildren<T>() where T : Component
         {
             return go != null ? go.GetComponentInChildren<T>() : null;
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return go != null ? go.GetComponentInChildren(type) : null;
         }
 
         public T[] GetComponentsInChildren<T>() where T : Component
@@ -272,44 +232,14 @@ namespace UnityEngine
             return go != null ? go.GetComponentsInChildren<T>(includeInactive) : new T[0];
         }
 
-        public Component[] GetComponentsInChildren(Type type)
-        {
-            return go != null ? go.GetComponentsInChildren(type) : new Component[0];
-        }
-
         public Component[] GetComponentsInChildren(Type type, bool includeInactive)
         {
             return go != null ? go.GetComponentsInChildren(type, includeInactive) : new Component[0];
         }
 
-        public void SendMessage(string methodName)
-        {
-            go.SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            go.SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             go.SendMessage(methodName, value, options);
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            go.BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            go.BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            go.BroadcastMessage(methodName, parameter, options);
         }
 
         // Copies the component's own data onto a clone made by Instantiate (built-in components).
@@ -352,8 +282,6 @@ namespace UnityEngine
         internal bool live;
         internal bool started;
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-
-        public bool useGUILayout { get; set; }
 
         internal override void OnEnabledChanged()
         {
@@ -425,11 +353,6 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine, methodName);
         }
 
-        public Coroutine StartCoroutine_Auto(IEnumerator routine)
-        {
-            return StartCoroutine(routine);
-        }
-
         public void StopCoroutine(string methodName)
         {
             foreach (Coroutine c in coroutines.ToArray())
@@ -447,26 +370,6 @@ namespace UnityEngine
             {
                 c.Stop();
             }
-        }
-
-        public void Invoke(string methodName, float time)
-        {
-            Engine.StartCoroutine(this, Engine.InvokeLater(this, methodName, time, -1f), Engine.InvokeName);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Engine.StartCoroutine(this, Engine.InvokeLater(this, methodName, time, repeatRate), Engine.InvokeName);
-        }
-
-        public void CancelInvoke()
-        {
-            StopCoroutine(Engine.InvokeName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

@@ -230,11 +230,6 @@ namespace UnityEngine
     {
         private readonly byte[] data;
 
-        public TextAsset()
-        {
-            data = new byte[0];
-        }
-
         internal TextAsset(byte[] data)
         {
             this.data = data;
@@ -253,45 +248,26 @@ namespace UnityEngine
         {
             get { return data; }
         }
-
-        public override string ToString()
-        {
-            return text;
-        }
     }
 
     public class Texture : Object
     {
-        public virtual int width { get; set; } = 8;
-        public virtual int height { get; set; } = 8;
+        public int width { get; internal set; } = 8;
+        public int height { get; internal set; } = 8;
     }
 
     public sealed class Texture2D : Texture
     {
-        public Texture2D()
-        {
-        }
-
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
-
-        public void Apply()
-        {
-        }
     }
 
     public sealed class AudioClip : Object
     {
-        public float length { get; set; }
+        public float length { get; internal set; }
     }
 
     public sealed class AnimationClip : Object
     {
-        public float length { get; set; } = 1f;
-        public WrapMode wrapMode { get; set; }
+        public float length { get; internal set; } = 1f;
     }
 
     public class Material : Object
@@ -310,16 +286,25 @@ namespace UnityEngine
 
         public Color color
         {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
+            get
+            {
+                object value;
+                return properties.TryGetValue("_Color", out value) ? (Color)value : Color.white;
+            }
+            set { properties["_Color"] = value; }
         }
 
         public Texture mainTexture
         {
-            get { return GetTexture("_MainTex"); }
-            set { SetTexture("_MainTex", value); }
+            get
+            {
+                object value;
+                return properties.TryGetValue("_MainTex", out value) ? (Texture)value : null;
+            }
+            set { properties["_MainTex"] = value; }
         }
 
+        // Without shaders every material has the standard _Color and _MainTex, and whatever was set on it.
         public bool HasProperty(string propertyName)
         {
             return properties.ContainsKey(propertyName) || propertyName == "_Color" || propertyName == "_MainTex";
@@ -330,32 +315,14 @@ namespace UnityEngine
             properties[propertyName] = color;
         }
 
-        public Color GetColor(string propertyName)
-        {
-            object value;
-            return properties.TryGetValue(propertyName, out value) ? (Color)value : Color.white;
-        }
-
         public void SetFloat(string propertyName, float value)
         {
             properties[propertyName] = value;
         }
 
-        public float GetFloat(string propertyName)
-        {
-            object value;
-            return properties.TryGetValue(propertyName, out value) ? (float)value : 0f;
-        }
-
         public void SetTexture(string propertyName, Texture texture)
         {
             properties[propertyName] = texture;
-        }
-
-        public Texture GetTexture(string propertyName)
-        {
-            object value;
-            return properties.TryGetValue(propertyName, out value) ? (Texture)value : null;
         }
     }
 

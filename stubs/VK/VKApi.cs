@@ -60,6 +60,12 @@ namespace VK.VKApi
             get { return uploads; }
         }
 
+        // The requests object outlives the start scene: VKUtility finds it once and posts from any later scene.
+        private void Awake()
+        {
+            DontDestroyOnLoad(gameObject);
+        }
+
         public void UploadPhotoToWall(string url, Texture2D image, ResponseCallback callback)
         {
             var upload = new PhotoUpload { Url = url, Image = image, Photo = "photo" + ++lastId, Hash = "hash" + lastId };

@@ -34,6 +34,7 @@ namespace games.BattleForNiria.Client.Networking
 		const byte EnterToBankOperationCode = 228;
 		const byte GetPetFriendsOperationCode = 227;
 		const byte UpdateUserFriendsOperationCode = 226;
+		const byte EnterToTrainingOperationCode = 225;
 		const byte NewsOperationCode = 160;
 		
 		/// <summary>
@@ -179,6 +180,7 @@ namespace games.BattleForNiria.Client.Networking
 				case EnterToHouseOperationCode :
 				case EnterToArenaLobbyOperationCode :
 				case EnterToMapOperationCode :
+				case EnterToTrainingOperationCode :
 				{
 					HandleStateChangeOperationResponse(operationHandlingData.OperationResponse);
 					operationHandlingData.IsHandled = true;
@@ -300,12 +302,10 @@ namespace games.BattleForNiria.Client.Networking
 			SendCustomOperation(EnterToLabOperationCode);
 		}
 		
-		/// <summary>
-		/// This method only logs; no operation is sent, so no state change response follows.
-		/// </summary>
 		public void EnterToTraining ()
 		{
 			iPetLogger.Log(iPetLogger.LogTypes.Strategy, "Entering to TrainingCenter");
+			SendCustomOperation(EnterToTrainingOperationCode);
 		}
 		
 		public void EnterToShop ()
