@@ -1,6 +1,7 @@
 // Starts the game as Unity would: the boot scene, then the frame loop until the program is stopped.
 // The game server's address is a setting (GAME_SERVER_ADDRESS, default 127.0.0.1:5055); unless
-// START_SERVER=0, the game server stand-in is started first on that port of this machine.
+// START_SERVER=0, the game server stand-in is started first on that port of this machine. WEB_PLAYER=1
+// runs it as the web player, which starts in the VK scene.
 using System;
 using System.Threading;
 using GameServerStandIn;
@@ -19,6 +20,7 @@ public static class Program
             new GameServer().Start(int.Parse(serverAddress.Substring(serverAddress.LastIndexOf(':') + 1)));
         }
 
+        Application.isWebPlayer = Environment.GetEnvironmentVariable("WEB_PLAYER") == "1";
         Application.LevelBuilders["StartMobile"] = BootScene.BuildStartMobile;
         Application.LevelBuilders["StartVkontakte"] = BootScene.BuildStartVkontakte;
         BootScene.Build(serverAddress);

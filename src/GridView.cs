@@ -937,7 +937,7 @@ public class GridView : PackedSprite
 
     /// <summary>
     /// For each empty cell, finds the nearest non-empty stone at or above it, moves it toward the
-    /// gap, and waits until the model has filled the cell before moving it back to its start.
+    /// gap, and a frame later moves it back to its start.
     /// </summary>
     private IEnumerator PutDown(EmptyCellsFoundEventArgs args)
     {
@@ -978,19 +978,16 @@ public class GridView : PackedSprite
 
                 var endPos = prevView.transform.localPosition;
 
-                // Called before the move and again after it, around the wait.
+                // Called before the move and again after it.
                 jobber[0].GetComponent<Match3ItemView>().SpendTraceOfStar();
 
                 iTween.MoveTo(jobber[0].gameObject, iTween.Hash("position",
                                                         new Vector3(startPos.x, endPos.y, startPos.z),
                                                     "time", 2f, "easetype ", "linear"));
 
-                // Blocks this handler, and so the whole event queue, until the cell at the point
-                // is no longer of type None.
-                while (fieldView[point.x][point.y].ItemType == Match3ItemType.None) 
-                {
-                    yield return null;
-                }
+                // The gap is never filled while this handler holds the queue (a refill comes
+                // as a later event, a battle has none), so the handler waits one frame only.
+                yield return null;
 
                 iTween.MoveTo(jobber[0].gameObject, iTween.Hash("position",
                                                                 new Vector3(startPos.x, startPos.y, startPos.z),

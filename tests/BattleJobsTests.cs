@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using ExitGames.Client.Photon;
 using games.BattleForNiria.Client.Networking;
 using Games.BattleForNiria.Common;
@@ -9,6 +8,7 @@ using Games.BattleForNiria.Common.DataContracts;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
+using static Tests.GameHost;
 
 namespace Tests
 {
@@ -347,17 +347,13 @@ namespace Tests
         {
             Match3Controller.GridGenerated -= OnGridGenerated;
             BattleController.BattleObjectsCollected -= OnCollected;
-            CloseBoxes();
+            CloseMessageBoxes();
             if (rival != null)
             {
                 rival.Peer.Disconnect();
             }
             active = null;
-            if (Game.CurrentLocation != null)
-            {
-                Game.CurrentLocation.Dispose();
-                Game.CurrentLocation = null;
-            }
+            LeaveLocation();
             foreach (string level in new[] { "Arena", "Tower", "Battle" })
             {
                 Application.LevelBuilders.Remove(level);
@@ -365,11 +361,7 @@ namespace Tests
             GameHost.Reset();
             Resources.PlaceholderTypes.Remove("Tower/");
             Resources.PlaceholderTypes.Remove("Arena/Background");
-            if (Game.MyPet != null)
-            {
-                Game.MyPet.Dispose();
-                Game.MyPet = null;
-            }
+            DropPet();
         }
 
         [Fact]
@@ -412,7 +404,7 @@ namespace Tests
             arena.FightWithRandomPet();
             Assert.Equal(string.Format(LocalizedData.GetString("Code.PurchaseManager.RestoreEnergy"),
                 new Money(Game.Configuration.BillingConfig.EnergyCostReal, 0)), Shown(WaitBox<MessageBoxConfirm>()));
-            CloseBoxes();
+            CloseMessageBoxes();
 
             Game.MyPet.Energy = Game.MyPet.MaxEnergyWithEffects;
             rival.Peer.Disconnect();
@@ -458,7 +450,7 @@ namespace Tests
             rival.WaitEvent(Event("StartBattleRejected"));
             Assert.Equal(LocalizedData.GetString("Code.LobbyController.BattleDeclined"), Shown(WaitBox<MessageBoxInfo>()));
             Assert.DoesNotContain(question, MessageBox.GetQueue());
-            CloseBoxes();
+            CloseMessageBoxes();
             // The lobby forgets the rejection after 1.5 s.
             float rejectedAt = Time.time;
             Assert.True(Run(() => Time.time > rejectedAt + 2f));
@@ -569,7 +561,7 @@ namespace Tests
             Assert.False(skill.controlIsEnabled);
             skill.Click();
             Assert.Equal(string.Format(LocalizedData.GetString("Code.ActiveSkillsController.NeedMana"), "Clean field"), Shown(WaitBox<MessageBoxInfo>()));
-            CloseBoxes();
+            CloseMessageBoxes();
 
             // Each move gives one mana of each colour; two moves pay for the skill (2, 2, 2).
             PlayMoves(battle, 2);
@@ -670,7 +662,7 @@ namespace Tests
             GameHost.SignUp();
             Resources.PlaceholderTypes["Tower/"] = typeof(Texture2D);
             Resources.PlaceholderTypes["Arena/Background"] = typeof(Texture2D);
-            CloseBoxes();
+            CloseMessageBoxes();
             BuildBoxes();
             rival = new Rival(GameHost.Server.Port);
         }
@@ -728,7 +720,7 @@ namespace Tests
             {
                 var item = new GameObject(field);
                 Wire(item.AddComponent<TopTenItemView>());
-                typeof(TopTenView).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(topTen, item);
+                SetField(topTen, field, item);
             }
             arena.topTenList = topTen;
             Wire(arena);
@@ -919,9 +911,7 @@ namespace Tests
 
         private static void BuildBoxes()
         {
-            Resources.PrefabBuilders["UI/MessageBoxInfo"] = root => Wire(root.AddComponent<MessageBoxInfoView>());
-            Resources.PrefabBuilders["UI/MessageBoxShare"] = root => Wire(root.AddComponent<MessageBoxShareView>());
-            Resources.PrefabBuilders["UI/MessageBoxConfirm"] = root => Wire(root.AddComponent<MessageBoxConfirmView>());
+            MessageBoxPrefabs();
             Resources.PrefabBuilders["Skills/skill_clean_field"] = root =>
             {
                 Wire(root.AddComponent<PowerView>());
@@ -932,22 +922,6 @@ namespace Tests
                 Wire(root.AddComponent<PowerView>());
                 Wire(root.AddComponent<ElixirView>());
             };
-            foreach (HintType type in Enum.GetValues(typeof(HintType)))
-            {
-                Resources.PrefabBuilders["UI/Hints/" + type] = root =>
-                {
-                    root.AddComponent<MeshRenderer>();
-                    Wire(root.AddComponent<TextHint>());
-                };
-            }
-        }
-
-        private static void CloseBoxes()
-        {
-            foreach (MessageBox old in MessageBox.GetQueue())
-            {
-                old.Close();
-            }
         }
 
         /// <summary>The first box of that kind in the queue, once the queue shows it.</summary>
@@ -971,51 +945,6 @@ namespace Tests
         private static void Press(MessageBox box, string button)
         {
             box.View.transform.Find(button).GetComponent<UIButton>().Tap();
-        }
-
-        /// <summary>
-        /// Fills a behaviour's empty scene references (public or [SerializeField] fields of the game's own
-        /// classes) with child objects, as its scene or prefab would give them.
-        /// </summary>
-        internal static T Wire<T>(T component) where T : Component
-        {
-            for (Type t = component.GetType(); t != null && t.Assembly == typeof(Game).Assembly; t = t.BaseType)
-            {
-                foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    Type type = field.FieldType;
-                    bool reference = type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && (type == typeof(Renderer) || !type.IsAbstract));
-                    if (!reference || (!field.IsPublic && !field.IsDefined(typeof(SerializeField))) || field.GetValue(component) != null)
-                    {
-                        continue;
-                    }
-                    var child = new GameObject(field.Name);
-                    child.transform.parent = component.transform;
-                    if (type == typeof(GameObject))
-                    {
-                        child.AddComponent<UIButton>();
-                        field.SetValue(component, child);
-                    }
-                    else if (type == typeof(Transform))
-                    {
-                        field.SetValue(component, child.transform);
-                    }
-                    else
-                    {
-                        if (!typeof(Renderer).IsAssignableFrom(type))
-                        {
-                            child.AddComponent<MeshRenderer>();
-                        }
-                        if (type == typeof(Match3Timer))
-                        {
-                            child.AddComponent<UIProgressBar>();
-                            child.AddComponent<TimerProgressbar>();
-                        }
-                        field.SetValue(component, child.AddComponent(type == typeof(Renderer) ? typeof(MeshRenderer) : type));
-                    }
-                }
-            }
-            return component;
         }
 
         #endregion

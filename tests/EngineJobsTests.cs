@@ -1,8 +1,8 @@
 using System;
-using System.Reflection;
 using Games.BattleForNiria.Common.DataContracts;
 using UnityEngine;
 using Xunit;
+using static Tests.GameHost;
 
 namespace Tests
 {
@@ -29,7 +29,7 @@ namespace Tests
             }
             finally
             {
-                DropPet(pet);
+                DropPet();
             }
         }
 
@@ -58,7 +58,7 @@ namespace Tests
             }
             finally
             {
-                DropPet(pet);
+                DropPet();
             }
         }
 
@@ -96,10 +96,7 @@ namespace Tests
         public void MessageBoxesAreShownOneAtATime()
         {
             BootSettled();
-            foreach (MessageBox old in MessageBox.GetQueue())
-            {
-                old.Close();
-            }
+            CloseMessageBoxes();
             Resources.PrefabBuilders["UI/MessageBoxInfo"] = BuildInfoView;
 
             MessageBox first = MessageBox.Show(new MessageBoxInfo("first"));
@@ -171,12 +168,6 @@ namespace Tests
             return Game.MyPet;
         }
 
-        private static void DropPet(PlayerPet pet)
-        {
-            pet.Dispose();
-            Game.MyPet = null;
-        }
-
         /// <summary>A scene's music object (under a main camera, which BackgroundMusic needs); null if it destroyed itself.</summary>
         private static AudioSource NewMusic()
         {
@@ -186,40 +177,19 @@ namespace Tests
             return music ? go.GetComponent<AudioSource>() : null;
         }
 
-        private static GameObject Child(GameObject parent, string name)
-        {
-            var child = new GameObject(name);
-            child.transform.parent = parent.transform;
-            return child;
-        }
-
         private static void BuildInfoView(GameObject root)
         {
             MessageBoxInfoView view = root.AddComponent<MessageBoxInfoView>();
-            Set(view, "textMessage", Child(root, "Text").AddComponent<SpriteText>());
-            Set(view, "okButton", Child(root, "Ok").AddComponent<UIButton>().gameObject);
-            Set(view, "shareFrameMobile", Child(root, "ShareMobile"));
-            Set(view, "shareFrameVk", Child(root, "ShareVk"));
+            SetField(view, "textMessage", Child(root, "Text").AddComponent<SpriteText>());
+            SetField(view, "okButton", Child(root, "Ok").AddComponent<UIButton>().gameObject);
+            SetField(view, "shareFrameMobile", Child(root, "ShareMobile"));
+            SetField(view, "shareFrameVk", Child(root, "ShareVk"));
         }
 
         private static string[] ShownTexts()
         {
             UnityEngine.Object[] views = UnityEngine.Object.FindObjectsOfType(typeof(MessageBoxInfoView));
             return Array.ConvertAll(views, v => ((Component)v).transform.Find("Text").GetComponent<SpriteText>().Text);
-        }
-
-        private static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo info = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using games.BattleForNiria.Client.Networking;
 using GameServerStandIn;
 using UnityEngine;
@@ -342,7 +341,7 @@ namespace Tests
             go.active = false;
             RegisterView view = go.AddComponent<RegisterView>();
             UIButton trigger = new GameObject("Register").AddComponent<UIButton>();
-            typeof(SimpleTutorialView).GetField("trigger", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, trigger);
+            GameHost.SetField(view, "trigger", trigger);
             view.errorLabel = new GameObject("Error").AddComponent<SpriteText>();
             go.active = true;
             return trigger;
@@ -406,16 +405,8 @@ namespace Tests
         /// <summary>The game's session statics as a new process has them.</summary>
         private static void ForgetSession()
         {
-            if (Game.CurrentLocation != null)
-            {
-                Game.CurrentLocation.Dispose();
-                Game.CurrentLocation = null;
-            }
-            if (Game.MyPet != null)
-            {
-                Game.MyPet.Dispose();
-                Game.MyPet = null;
-            }
+            GameHost.LeaveLocation();
+            GameHost.DropPet();
             Game.UserInfo = null;
             Game.LastLocationName = default(LocationNames);
             SavesManager.UserSaveData = null;

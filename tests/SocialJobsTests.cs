@@ -2,13 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using games.BattleForNiria.Client.Networking;
 using GameServerStandIn;
 using UnityEngine;
 using VK.Core;
 using VK.VKApi;
 using Xunit;
+using static Tests.GameHost;
 
 namespace Tests
 {
@@ -328,51 +328,51 @@ namespace Tests
         private static void BuildShareView(GameObject root)
         {
             MessageBoxShareView view = root.AddComponent<MessageBoxShareView>();
-            Set(view, "textMessage", Child(root, "Text").AddComponent<SpriteText>());
-            Set(view, "okButton", Child(root, "Ok").AddComponent<UIButton>().gameObject);
-            Set(view, "itemInfo", Child(root, "Item").AddComponent<SpriteText>());
-            Set(view, "moneyInfo", Child(Child(root, "Money"), "Text").AddComponent<SpriteText>());
-            Set(view, "expInfo", Child(Child(root, "Experience"), "Text").AddComponent<SpriteText>());
-            Set(view, "iconPivot", Child(root, "Icon").transform);
+            SetField(view, "textMessage", Child(root, "Text").AddComponent<SpriteText>());
+            SetField(view, "okButton", Child(root, "Ok").AddComponent<UIButton>().gameObject);
+            SetField(view, "itemInfo", Child(root, "Item").AddComponent<SpriteText>());
+            SetField(view, "moneyInfo", Child(Child(root, "Money"), "Text").AddComponent<SpriteText>());
+            SetField(view, "expInfo", Child(Child(root, "Experience"), "Text").AddComponent<SpriteText>());
+            SetField(view, "iconPivot", Child(root, "Icon").transform);
             GameObject mobile = Child(root, "ShareMobile");
             GameObject vk = Child(root, "ShareVk");
-            Set(view, "shareFrameMobile", mobile);
-            Set(view, "shareFrameVk", vk);
-            Set(view, "shareFacebookButton", Child(mobile, "Facebook").AddComponent<UIButton>());
-            Set(view, "shareTwitterButton", Child(mobile, "Twitter").AddComponent<UIButton>());
-            Set(view, "shareVkButton", Child(vk, "Vk").AddComponent<UIButton>());
+            SetField(view, "shareFrameMobile", mobile);
+            SetField(view, "shareFrameVk", vk);
+            SetField(view, "shareFacebookButton", Child(mobile, "Facebook").AddComponent<UIButton>());
+            SetField(view, "shareTwitterButton", Child(mobile, "Twitter").AddComponent<UIButton>());
+            SetField(view, "shareVkButton", Child(vk, "Vk").AddComponent<UIButton>());
         }
 
         private static void BuildQuestWindow(GameObject root)
         {
             QuestComplitedWindow window = root.AddComponent<QuestComplitedWindow>();
-            Set(window, "scrollList", Child(root, "List").AddComponent<UIScrollList>());
-            Set(window, "captionLabel", Child(root, "Caption").AddComponent<SpriteText>());
-            Set(window, "iconPivot", Child(root, "Icon").transform);
-            Set(window, "okButton", Child(root, "Ok").AddComponent<UIButton>());
-            Set(window, "twButton", Child(root, "Twitter").AddComponent<UIButton>());
-            Set(window, "fbButton", Child(root, "Facebook").AddComponent<UIButton>());
+            SetField(window, "scrollList", Child(root, "List").AddComponent<UIScrollList>());
+            SetField(window, "captionLabel", Child(root, "Caption").AddComponent<SpriteText>());
+            SetField(window, "iconPivot", Child(root, "Icon").transform);
+            SetField(window, "okButton", Child(root, "Ok").AddComponent<UIButton>());
+            SetField(window, "twButton", Child(root, "Twitter").AddComponent<UIButton>());
+            SetField(window, "fbButton", Child(root, "Facebook").AddComponent<UIButton>());
         }
 
         private static void BuildBillingWindow(GameObject root)
         {
             BillingWindow window = root.AddComponent<BillingWindow>();
-            Set(window, "scrollList", Child(root, "List").AddComponent<UIScrollList>());
+            SetField(window, "scrollList", Child(root, "List").AddComponent<UIScrollList>());
             foreach (string icon in new[] { "coin", "coinPrize", "diamond", "diamondPrize", "lockObject" })
             {
-                Set(window, icon, Child(root, icon));
+                SetField(window, icon, Child(root, icon));
             }
-            Set(window, "slotPrefab", Resources.Load("UI/BillingSlot"));
-            Set(window, "captionLabel", Child(root, "Caption").AddComponent<SpriteText>());
-            Set(window, "infoLabel", Child(root, "Info").AddComponent<SpriteText>());
-            Set(window, "iconPivot", Child(root, "Icon").transform);
-            Set(window, "closeButton", Child(root, "Close").AddComponent<UIButton>());
+            SetField(window, "slotPrefab", Resources.Load("UI/BillingSlot"));
+            SetField(window, "captionLabel", Child(root, "Caption").AddComponent<SpriteText>());
+            SetField(window, "infoLabel", Child(root, "Info").AddComponent<SpriteText>());
+            SetField(window, "iconPivot", Child(root, "Icon").transform);
+            SetField(window, "closeButton", Child(root, "Close").AddComponent<UIButton>());
         }
 
         private static void BuildBillingSlot(GameObject root)
         {
             BillingSlotView slot = root.AddComponent<BillingSlotView>();
-            Set(slot, "buyButton", Child(root, "Buy").AddComponent<UIButton>());
+            SetField(slot, "buyButton", Child(root, "Buy").AddComponent<UIButton>());
             slot.mainLabel = Child(root, "Main").AddComponent<SpriteText>();
             slot.mainIcon = Child(root, "MainIcon").transform;
             slot.extraLabel = Child(root, "Extra").AddComponent<SpriteText>();
@@ -385,27 +385,6 @@ namespace Tests
             GameObject text = Child(root, "Text");
             text.AddComponent<MeshRenderer>();
             root.AddComponent<TextHint>().message = text.AddComponent<SpriteText>();
-        }
-
-        private static GameObject Child(GameObject parent, string name)
-        {
-            var child = new GameObject(name);
-            child.transform.parent = parent.transform;
-            return child;
-        }
-
-        private static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo info = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
         }
 
         /// <summary>
@@ -437,11 +416,7 @@ namespace Tests
             public void Dispose()
             {
                 CloseMessageBoxes();
-                if (Game.MyPet != null)
-                {
-                    Game.MyPet.Dispose();
-                    Game.MyPet = null;
-                }
+                DropPet();
                 FacebookAndroid.logout();
                 TwitterAndroid.logout();
                 FacebookAndroid.LoginAccessToken = facebookToken;
@@ -455,23 +430,6 @@ namespace Tests
                 Restore(Resources.PrefabBuilders, prefabs);
                 Restore(Resources.PlaceholderTypes, placeholders);
                 Restore(Application.LevelBuilders, levels);
-            }
-
-            private static void CloseMessageBoxes()
-            {
-                foreach (MessageBox box in MessageBox.GetQueue())
-                {
-                    box.Close();
-                }
-            }
-
-            private static void Restore<T>(Dictionary<string, T> target, Dictionary<string, T> saved)
-            {
-                target.Clear();
-                foreach (KeyValuePair<string, T> pair in saved)
-                {
-                    target.Add(pair.Key, pair.Value);
-                }
             }
         }
     }

@@ -558,6 +558,7 @@ namespace UnityEngine
             }
             Application.loadedLevelName = name;
             Application.loadedLevel = index;
+            Debug.Log("Loading level '" + name + "'.");
             Action builder;
             if (Application.LevelBuilders.TryGetValue(name, out builder))
             {
