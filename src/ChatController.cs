@@ -22,6 +22,7 @@ public class ChatController : BaseGenericSingleton<ChatController>
 	private void OnEnable()
 	{
 		ChatStrategy.EnteredToChat += EnteredToChat;
+		ChatStrategy.EnteredToChat += OnlineUsersReceived;
 		ChatStrategy.UserLeftChat += UserLeftChat;
 		ChatStrategy.UserJoinedChat += UserJoinedChat;
 		ChatStrategy.ChatMessageReceived += ChatMessageReceived;
@@ -32,6 +33,7 @@ public class ChatController : BaseGenericSingleton<ChatController>
 	private void OnDisable()
 	{
 		ChatStrategy.EnteredToChat -= EnteredToChat;
+		ChatStrategy.EnteredToChat -= OnlineUsersReceived;
 		ChatStrategy.UserLeftChat -= UserLeftChat;
 		ChatStrategy.UserJoinedChat -= UserJoinedChat;
 		ChatStrategy.ChatMessageReceived -= ChatMessageReceived;
