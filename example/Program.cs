@@ -3,7 +3,6 @@
 // START_SERVER=0, the game server stand-in is started first on that port of this machine. WEB_PLAYER=1
 // runs it as the web player, which starts in the VK scene.
 using System;
-using System.Threading;
 using GameServerStandIn;
 using UnityEngine;
 
@@ -29,11 +28,7 @@ public static class Program
             Debug.Log("Awake: " + singleton.GetType().Name);
         }
         Debug.Log("Game started: client version " + Game.ClientVersion + ", language " + Game.Settings.Language);
-        while (!stopped)
-        {
-            Engine.RunFrame();
-            Thread.Sleep(TimeSpan.FromSeconds(Engine.FrameTime));
-        }
+        Engine.Run(() => stopped);
         Engine.Quit();
     }
 }

@@ -5,7 +5,7 @@
 //                                      then delayed Destroy, a pending Application.LoadLevel, a pending Quit.
 //   Engine.RunFrames(int n)            n frames.
 //   Engine.RunUntil(Func<bool>, int)   frames until the condition holds (checked before each frame); false if maxFrames ran out.
-//   Engine.Run()                       frames until Application.Quit / Engine.Quit, paced to real time when FrameTime > 0.
+//   Engine.Run(Func<bool> stopped)     frames until Application.Quit / Engine.Quit or stopped(), paced to real time when FrameTime > 0.
 //   Engine.Quit()                      OnApplicationQuit to every behaviour, PlayerPrefs.Save, destroys the scene; HasQuit = true.
 //   Engine.SendApplicationPause(bool)  OnApplicationPause(bool) (or ()) to every active behaviour.
 //   Engine.Reset()                     destroys every scene object and resets time, level, quit state and Resources' cache.
@@ -111,9 +111,9 @@ namespace UnityEngine
             return condition();
         }
 
-        public static void Run()
+        public static void Run(Func<bool> stopped)
         {
-            while (!HasQuit)
+            while (!HasQuit && !stopped())
             {
                 float start = Time.realtimeSinceStartup;
                 RunFrame();
