@@ -14,6 +14,8 @@ public class LobbyController : MonoBehaviour
 
     private bool battleConfirmed;
 
+    private MessageBox requestSentBox;
+
     protected void OnEnable()
     {
         BattleStrategy.BattleRequestReceived += this.BattleStrategy_BattleRequestReceived;
@@ -86,7 +88,7 @@ public class LobbyController : MonoBehaviour
     private IEnumerator Countdown()
     {
         MessageBoxConfirm confirm = new MessageBoxConfirm(LocalizedData.GetString("Code.LobbyController.RequestSent"), MessageBoxButtons.Cancel, LocalizedData.GetString("Code.LobbyController.BattleCancelled"), this.CheckBattleRejected);
-        MessageBox mb = MessageBox.Show(confirm, false);
+        MessageBox mb = this.requestSentBox = MessageBox.Show(confirm, false);
 
         // The shown number counts down once a second from 30 and then stays at 0; the dialog does
         // not close on its own when it reaches 0.
@@ -100,8 +102,8 @@ public class LobbyController : MonoBehaviour
             }
 
             mb.Text = LocalizedData.GetString("Code.LobbyController.RequestSent") + "\n" + (t > 0 ? t-- : t);
-            // The outgoing request dialog closes when the other side rejects or the battle is
-            // confirmed.
+            // The outgoing request dialog closes here when the other side rejects, and in
+            // BattleStrategy_BattleConfirmed when the battle is confirmed.
             if (this.battleRejected || this.battleConfirmed)
             {
                 mb.Close();
@@ -145,6 +147,9 @@ public class LobbyController : MonoBehaviour
         if (Game.MyPet.Energy >= cfg.BattleEnergyFlow[Game.MyPet.Level - 1])
             Game.MyPet.Energy -= cfg.BattleEnergyFlow[Game.MyPet.Level - 1];
         Debug.Log("PVP=" + cfg.BattleEnergyFlow[Game.MyPet.Level - 1]);
+        // The location changes at once, so the Countdown coroutine cannot close its dialog.
+        if (this.requestSentBox != null)
+            this.requestSentBox.Close();
         
         LocationManager.ChangeLocation(LocationNames.Battle, false, e.Info, e.IsClientTurn);
     }

@@ -86,6 +86,7 @@ public class PurchaseManager : BaseGenericSingleton<PurchaseManager>
         // A window opened by BuyMoney has AutoClose false and stays open after a failure.
         if ( ( (BillingWindow)sender ).AutoClose )
             Object.Destroy( billingWindowInstance.gameObject );
+        ClearPurchaseData();
         OnPurchaseCanceled( System.EventArgs.Empty );
     }
 

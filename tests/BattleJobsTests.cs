@@ -508,11 +508,16 @@ namespace Tests
         {
             BattleLocation battle = StartPvp(true);
             Assert.True(battle.IsClientTurn);
+            // The inviter's waiting dialog went with the lobby.
+            Assert.Empty(MessageBox.GetQueue());
 
             PlayToTheEnd(battle);
 
             AssertWon(10);
             Assert.Equal(LocalizedData.GetString("Code.BattleController.YouWonAndGet"), ending.ViewData.Text);
+            // Shown as the grid view shows it, nothing ahead of it.
+            MessageBox end = MessageBox.Show(ending.ViewData, ending.IsImpotrant);
+            Assert.True(Run(() => end.View != null));
             EventData lost = rival.WaitEvent(Event("PlayerWinBattle"));
             Assert.Equal(Game.MyPet.Id, lost.Parameters[ParameterCode.SenderId]);
             Assert.Equal(0, battle.BattleInfo.EnemyHealth);

@@ -354,7 +354,7 @@ namespace Tests
             SetField(window, "fbButton", Child(root, "Facebook").AddComponent<UIButton>());
         }
 
-        private static void BuildBillingWindow(GameObject root)
+        internal static void BuildBillingWindow(GameObject root)
         {
             BillingWindow window = root.AddComponent<BillingWindow>();
             SetField(window, "scrollList", Child(root, "List").AddComponent<UIScrollList>());
@@ -369,7 +369,7 @@ namespace Tests
             SetField(window, "closeButton", Child(root, "Close").AddComponent<UIButton>());
         }
 
-        private static void BuildBillingSlot(GameObject root)
+        internal static void BuildBillingSlot(GameObject root)
         {
             BillingSlotView slot = root.AddComponent<BillingSlotView>();
             SetField(slot, "buyButton", Child(root, "Buy").AddComponent<UIButton>());
