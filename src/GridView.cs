@@ -795,31 +795,24 @@ public class GridView : PackedSprite
     }
 
     /// <summary>
-    /// Finds the topmost non-empty stone at or above each empty point, once per stone; the result
-    /// is only gathered in a local list.
+    /// Moves the views as the board moved its stones (Match3.ShiftRight): for each empty point, a
+    /// pass along its row swaps every empty cell with the cell on its left, so the stones move
+    /// right into the gaps; then every view moves to its new cell.
     /// </summary>
     private IEnumerator EmptyColumnsFound(EmptyCellsFoundEventArgs args)
     {
-        var lowestItemsList = new List<Match3BaseItemView>();
         foreach (var point in args.EmptyCells)
         {
-            var lowestItemInTheColumn = fieldView[point.x][point.y];
-            for (int y = point.y; y >= 0; y--)
+            for (var i = elementsCount - 2; i >= 0; i--)
             {
-                var view = fieldView[point.x][y];
-                if (view.ItemType != Match3ItemType.None)
+                if (fieldView[i + 1][point.y].ItemType == Match3ItemType.None)
                 {
-                    lowestItemInTheColumn = view;
+                    SwapViews(fieldView[i][point.y], fieldView[i + 1][point.y]);
                 }
-            }
-
-            if (lowestItemInTheColumn != null && !lowestItemsList.Contains(lowestItemInTheColumn))
-            {
-                lowestItemsList.Add(lowestItemInTheColumn);
             }
         }
 
-        yield return null;
+        yield return StartCoroutine(MoveToCells());
     }
 
     private IEnumerator SwapFailed(ItemsSwappedEventArgs args)
@@ -936,68 +929,48 @@ public class GridView : PackedSprite
     }
 
     /// <summary>
-    /// For each empty cell, finds the nearest non-empty stone at or above it, moves it toward the
-    /// gap, and a frame later moves it back to its start.
+    /// Moves the views as the board moved its stones (Match3.ShiftDown): for each empty point, a
+    /// pass up its column swaps every empty cell with the cell above it, so the stones fall into
+    /// the gaps, each leaving a trace of stars; then every view moves to its new cell.
     /// </summary>
     private IEnumerator PutDown(EmptyCellsFoundEventArgs args)
     {
-        var jobber = new List<Match3BaseItemView>();
         foreach (var point in args.EmptyCells)
         {
-            var aboveItem = fieldView[point.x][point.y];
-            Match3BaseItemView prevView = null;
-            for (int i = point.y; i >= 0; i--)
+            for (var i = elementsCount - 2; i >= 0; i--)
             {
-                var view = fieldView[point.x][i];
-                if (view.ItemType != Match3ItemType.None)
+                if (fieldView[point.x][i + 1].ItemType == Match3ItemType.None)
                 {
-                    aboveItem = view;
-                    break;
-                }
-            }
-
-            if (aboveItem != null && !jobber.Contains(aboveItem))
-            {
-                jobber.Add(aboveItem);
-                var startPos = ((Component)aboveItem).transform.position;
-
-                // Looks upward for the first empty cell that has a stone directly above it; if
-                // none is found, the stone's own position is used as the target.
-                for (var i = point.y; i > 0; i--)
-                {
-                    if (fieldView[point.x][i].ItemType == Match3ItemType.None && fieldView[point.x][i-1].ItemType != Match3ItemType.None)
+                    if (fieldView[point.x][i].ItemType != Match3ItemType.None)
                     {
-                        prevView = fieldView[point.x][i - 1];
-                        break;
+                        fieldView[point.x][i].GetComponent<Match3ItemView>().SpendTraceOfStar();
                     }
+                    SwapViews(fieldView[point.x][i], fieldView[point.x][i + 1]);
                 }
-                if (prevView == null)
-                {
-                    prevView = aboveItem;
-                }
-
-                var endPos = prevView.transform.localPosition;
-
-                // Called before the move and again after it.
-                jobber[0].GetComponent<Match3ItemView>().SpendTraceOfStar();
-
-                iTween.MoveTo(jobber[0].gameObject, iTween.Hash("position",
-                                                        new Vector3(startPos.x, endPos.y, startPos.z),
-                                                    "time", 2f, "easetype ", "linear"));
-
-                // The gap is never filled while this handler holds the queue (a refill comes
-                // as a later event, a battle has none), so the handler waits one frame only.
-                yield return null;
-
-                iTween.MoveTo(jobber[0].gameObject, iTween.Hash("position",
-                                                                new Vector3(startPos.x, startPos.y, startPos.z),
-                                                                "time", 0.1f, "easetype ", "linear"));
-
-                jobber[0].GetComponent<Match3ItemView>().SpendTraceOfStar();
-
-                jobber.Clear();
             }
         }
+
+        yield return StartCoroutine(MoveToCells());
+    }
+
+    /// <summary>
+    /// Moves every view to the cell its Coords name and waits until they are there.
+    /// </summary>
+    private IEnumerator MoveToCells()
+    {
+        foreach (var line in fieldView)
+        {
+            foreach (var view in line)
+            {
+                iTween.MoveTo(view.gameObject, iTween.Hash("position", new Vector3(view.Coords.x * elementSizeInPixels + elementSizeInPixels * .5f,
+                                                                                   -view.Coords.y * elementSizeInPixels - elementSizeInPixels * .5f,
+                                                                                   -1f),
+                                                           "time", timeToFall,
+                                                           "easetype", iTween.EaseType.linear, "islocal", true));
+            }
+        }
+
+        yield return new WaitForSeconds(timeToFall);
     }
 
     /// <summary>

@@ -327,8 +327,9 @@ namespace Tests
         private static Rival active;
         private Rival rival;
         private UITowerController towerView;
-        private Match3Item[][] grid;
-        private Match3GameEndedEventArgs ending;
+        private GridView view;
+        private int grids;
+        private MessageBoxViewData ending;
 
         private int collected;
 
@@ -486,7 +487,7 @@ namespace Tests
             Assert.Equal(10, moves);
             Assert.Equal(10, battle.BattleInfo.ClientHealth);
             AssertWon(10);
-            Assert.Equal(LocalizedData.GetString("Code.BattleController.YouWonAndGet"), ending.ViewData.Text);
+            Assert.Equal(LocalizedData.GetString("Code.BattleController.YouWonAndGet"), ending.Text);
         }
 
         [Fact]
@@ -513,11 +514,9 @@ namespace Tests
 
             PlayToTheEnd(battle);
 
+            Assert.True(grids > 0, "a board with no move left was followed by the server's next grid");
             AssertWon(10);
-            Assert.Equal(LocalizedData.GetString("Code.BattleController.YouWonAndGet"), ending.ViewData.Text);
-            // Shown as the grid view shows it, nothing ahead of it.
-            MessageBox end = MessageBox.Show(ending.ViewData, ending.IsImpotrant);
-            Assert.True(Run(() => end.View != null));
+            Assert.Equal(LocalizedData.GetString("Code.BattleController.YouWonAndGet"), ending.Text);
             EventData lost = rival.WaitEvent(Event("PlayerWinBattle"));
             Assert.Equal(Game.MyPet.Id, lost.Parameters[ParameterCode.SenderId]);
             Assert.Equal(0, battle.BattleInfo.EnemyHealth);
@@ -536,9 +535,20 @@ namespace Tests
             BattleLocation battle = StartPvp(false);
             int money = Game.MyPet.Balance.Virtual;
 
+            // The rival's stones elixir: 2 mana of each colour, in its own stats and on the client's screen.
+            lock (GameHost.Server.SyncRoot)
+            {
+                Store.AddToChest(GameHost.Server.Store.FindById(rival.UserId).Pet, "elixir_stones", 1);
+            }
+            rival.Send(OperationCodes.UseElixir, ParameterCode.ItemId, "elixir_stones");
+            FighterStatsDTO stats = ((UseBattleItemDTO)rival.WaitEvent(Event("ItemUsedEvent")).Parameters[ParameterCode.UseItemInfo]).ClientStats;
+            Assert.Equal(new[] { 2, 2, 2 }, new[] { stats.RedStones, stats.GreenStones, stats.BlueStones });
+            var ui = (UIBattleController)UnityEngine.Object.FindObjectOfType(typeof(UIBattleController));
+            Assert.True(Run(() => ui.enemyRedManaLabel.Text == "2" && ui.enemyGreenManaLabel.Text == "2" && ui.enemyBlueManaLabel.Text == "2"));
+
             PlayToTheEnd(battle);
 
-            var box = Assert.IsType<MessageBoxInfo>(ending.ViewData);
+            var box = Assert.IsType<MessageBoxInfo>(ending);
             Assert.Equal(string.Format(LocalizedData.GetString("Code.BattleController.YouveLostBattle"), rival.Pet.Nickname), box.Text);
             Assert.Equal(0, battle.BattleInfo.ClientHealth);
             Assert.Equal(money, Game.MyPet.Balance.Virtual);
@@ -571,9 +581,9 @@ namespace Tests
             // Each move gives one mana of each colour; two moves pay for the skill (2, 2, 2).
             PlayMoves(battle, 2);
             Assert.True(Run(() => skill.controlIsEnabled));
-            Match3Item[][] before = grid;
+            Match3Item[][] before = BoardOf(battle.Match3Controller);
             skill.Tap();
-            Assert.True(Run(() => !Settle(battle) && grid != before && grid == battle.LastGrid), "a new grid after the field was cleaned");
+            Assert.True(Run(() => BoardOf(battle.Match3Controller) != before && ShowsTheBoard(view, battle.Match3Controller)), "a new grid after the field was cleaned");
             Assert.Equal(0, battle.BattleInfo.ClientMana[BattleManaTypes.Red]);
             Assert.All(before, column => Assert.All(column, item => Assert.Equal(Match3ItemType.None, item.Type)));
             Assert.False(skill.controlIsEnabled);
@@ -596,9 +606,9 @@ namespace Tests
         {
             BattleLocation battle = StartPvp(true);
             rival.Peer.Disconnect();
-            Assert.True(Run(() => Settle(battle)));
+            Assert.True(Run(Ended));
             AssertWon(10);
-            Assert.Equal(string.Format(LocalizedData.GetString("Code.BattleController.OpponetnLeftYouWin"), rival.Pet.Nickname), ending.ViewData.Text);
+            Assert.Equal(string.Format(LocalizedData.GetString("Code.BattleController.OpponetnLeftYouWin"), rival.Pet.Nickname), ending.Text);
 
             ending = null;
             rival = new Rival(GameHost.Server.Port);
@@ -659,7 +669,7 @@ namespace Tests
 
         private void OnGridGenerated(object sender, Match3GridEventArgs e)
         {
-            grid = e.Grid;
+            grids++;
         }
 
         private void SignUpWithRival()
@@ -733,7 +743,7 @@ namespace Tests
 
         private void BuildBattleScene()
         {
-            grid = ((BattleLocation)Game.CurrentLocation).Grid;
+            view = BuildGridView(new GameObject("GridView"));
             Wire(new GameObject("UIBattleController").AddComponent<UIBattleController>());
             new GameObject("UIManager", typeof(Camera)).AddComponent<UIManager>();
             new GameObject("Skills").AddComponent<ActiveSkillsController>();
@@ -770,8 +780,8 @@ namespace Tests
             for (int i = 0; i < count; i++)
             {
                 int answered = collected;
-                Move(battle);
-                Assert.True(Run(() => !Settle(battle) && collected > answered && battle.IsClientTurn));
+                TapMove(NextMove(battle));
+                Assert.True(Run(() => collected > answered && battle.IsClientTurn));
             }
         }
 
@@ -794,111 +804,63 @@ namespace Tests
         }
 
         /// <summary>
-        /// Moves until the battle ends: the client's move is the first swap that makes a line, tapped on the
-        /// grid; the rival answers each with a swap of its own. The grid's events are taken as the grid view
-        /// takes them; with no move left the server sends a new grid and the view asks for it. Returns the
+        /// Moves until the grid view shows the end dialog: each side's move is the first swap that makes a line
+        /// on the board, the client's tapped on the grid view, the rival's sent by its peer. Returns the
         /// client's moves.
         /// </summary>
         private int PlayToTheEnd(BattleLocation battle)
         {
             int moves = 0;
             bool mob = battle.BattleInfo.EnemyPet.Gender == Gender.Mob;
-            while (ending == null)
+            for (Point[] move = NextMove(battle); move != null; move = NextMove(battle))
             {
                 int answered = collected;
                 if (battle.IsClientTurn)
                 {
-                    Move(battle);
+                    TapMove(move);
                     moves++;
                 }
                 else
                 {
-                    rival.Send(OperationCodes.CollectBattleObjects, ParameterCode.FieldSwapInfo, new BattleObjectsSwapDTO { X1 = 0, Y1 = 0, X2 = 1, Y2 = 0 });
+                    rival.Send(OperationCodes.CollectBattleObjects, ParameterCode.FieldSwapInfo,
+                        new BattleObjectsSwapDTO { X1 = (byte)move[0].x, Y1 = (byte)move[0].y, X2 = (byte)move[1].x, Y2 = (byte)move[1].y });
                 }
                 // Each move comes back as BattleObjectsCollected; a mob answers the client's at once with a turn timeout.
-                Assert.True(Run(() => Settle(battle) || (collected > answered && (!mob || battle.IsClientTurn))), "no answer to the move");
+                Assert.True(Run(() => Ended() || (collected > answered && (!mob || battle.IsClientTurn))), "no answer to the move");
                 Assert.True(moves < 30);
             }
             return moves;
         }
 
-        private bool Settle(BattleLocation battle)
-        {
-            foreach (Match3Event e in Match3RulesTests.Drain(battle.Match3Controller))
-            {
-                if (e.EventType == Match3EventType.GameEnded)
-                {
-                    ending = (Match3GameEndedEventArgs)e.EventArgs;
-                }
-                if (e.EventType == Match3EventType.NoMoreMoves)
-                {
-                    NewGrid(battle);
-                }
-            }
-            return ending != null;
-        }
-
         /// <summary>
-        /// The first swap that makes a line, tapped on the grid. A grid without one is replaced as after
-        /// NoMoreMoves (the server's grid has no lines but may have no moves either).
+        /// The next move, once the grid view shows the board after the last one and the board has a move (a board
+        /// without one is replaced by the server's next grid); null once the end dialog is shown.
         /// </summary>
-        private void Move(BattleLocation battle)
+        private Point[] NextMove(BattleLocation battle)
         {
-            Point[] move = FindMove();
-            if (move == null)
-            {
-                NewGrid(battle);
-                move = FindMove();
-            }
-            Tap(move[0]);
-            Tap(move[1]);
+            Point[] move = null;
+            Assert.True(Run(() => Ended() || (ShowsTheBoard(view, battle.Match3Controller) && (move = FindMove(BoardOf(battle.Match3Controller))) != null)),
+                "the grid view shows the board, with a move on it");
+            return move;
         }
 
-        private void NewGrid(BattleLocation battle)
+        private void TapMove(Point[] move)
         {
-            Match3Item[][] last = battle.LastGrid;
-            Assert.True(GameHost.Server.SendBattleGrid(MyUserId()));
-            Assert.True(Run(() => battle.LastGrid != last));
-            battle.Match3Controller.RequestNewGrid();
+            TapStone(view, move[0]);
+            TapStone(view, move[1]);
         }
 
-        private Point[] FindMove()
+        /// <summary>Whether the grid view shows the battle's end dialog (kept in ending).</summary>
+        private bool Ended()
         {
-            Match3Item[][] copy = grid.Select(column => column.Select(item => item.Clone()).ToArray()).ToArray();
-            var scratch = new Match3(copy, false, true);
-            for (int x = 0; x < copy.Length; x++)
-            {
-                for (int y = 0; y < copy[x].Length; y++)
-                {
-                    foreach (Point other in new[] { new Point(x + 1, y), new Point(x, y + 1) })
-                    {
-                        if (other.x < copy.Length && other.y < copy[x].Length && copy[x][y].Type != Match3ItemType.None
-                            && copy[other.x][other.y].Type != Match3ItemType.None && scratch.CanSwap(new Point(x, y), other))
-                        {
-                            return new[] { new Point(x, y), other };
-                        }
-                    }
-                }
-            }
-            return null;
-        }
-
-        /// <summary>A tap on a stone of the grid view (the view's own stones need its prefabs and a screen).</summary>
-        private static void Tap(Point point)
-        {
-            var gridObject = new GameObject("GridView");
-            gridObject.active = false;
-            var stone = new GameObject("Stone").AddComponent<Match3BaseItemView>();
-            stone.GridView = gridObject.AddComponent<GridView>();
-            stone.Coords = point;
-            stone.Tap();
-            UnityEngine.Object.Destroy(gridObject);
-            UnityEngine.Object.Destroy(stone.gameObject);
+            MessageBox shown = MessageBox.GetQueue().FirstOrDefault(box => box.Important && box.View != null);
+            ending = shown != null ? shown.ViewInitializer : null;
+            return ending != null;
         }
 
         private void AssertWon(int reward)
         {
-            Assert.IsType<MessageBoxShare>(ending.ViewData);
+            Assert.IsType<MessageBoxShare>(ending);
             PetDTO stored;
             DateTime timestamp;
             lock (GameHost.Server.SyncRoot)

@@ -8,12 +8,10 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The grid view of a battle scene playing the battle's match-3 events (src/GridView.cs).</summary>
+    /// <summary>The grid view playing the match-3 events of a lab round and of a battle (src/GridView.cs).</summary>
     public class GridViewTests : IDisposable
     {
-        private const string StonePrefab = "GridViewTests/Stone";
-
-        private BattleLocation location;
+        private Match3Location location;
 
         public void Dispose()
         {
@@ -22,7 +20,6 @@ namespace Tests
                 box.Close();
             }
             Application.LevelBuilders.Remove("Battle");
-            Resources.PrefabBuilders.Remove(StonePrefab);
             if (location != null)
             {
                 location.Dispose();
@@ -32,34 +29,47 @@ namespace Tests
         }
 
         [Fact]
+        public void EachSwapOfALabRoundLeavesTheViewShowingTheBoard()
+        {
+            GameHost.BootWithServer();
+            var lab = new LabMiniGameLocation { Name = LocationNames.LabMiniGame };
+            Game.CurrentLocation = location = lab;
+            lab.InitializeMiniGame();
+            GridView view = GameHost.BuildGridView(new GameObject("GridView"));
+
+            // Matches below the top row make the stones above fall, and new ones fill the top.
+            for (int swap = 0; swap < 8; swap++)
+            {
+                Assert.True(GameHost.RunUntil(() => GameHost.ShowsTheBoard(view, lab.Match3Controller)), "the view shows the board before swap " + swap);
+                Point[] move = GameHost.FindMove(GameHost.BoardOf(lab.Match3Controller));
+                GameHost.TapStone(view, move[0]);
+                GameHost.TapStone(view, move[1]);
+            }
+            Assert.True(GameHost.RunUntil(() => GameHost.ShowsTheBoard(view, lab.Match3Controller)), "the view shows the board after the last swap");
+        }
+
+        [Fact]
         public void TheBattleGridShowsTheEndAfterAMoveThatLeavesGaps()
         {
             GameHost.BootWithServer();
-            Resources.PrefabBuilders[StonePrefab] = root => root.AddComponent<Match3ItemView>();
-            Transform stones = null;
-            Application.LevelBuilders["Battle"] = () =>
-            {
-                GridView view = new GameObject("GridView").AddComponent<GridView>();
-                view.width = 400;
-                view.redStonePrefab = view.greenStonePrefab = view.blueStonePrefab = view.yellowStonePrefab = view.skullPrefab = Stone();
-                view.emptyStonePrefab = view.cubeDestroyPrefab = view.crossDestroyPrefab = view.destroyAllPrefab = view.addTimePrefab = Stone();
-                view.poolParent = new GameObject("Pool").transform;
-                view.stones = stones = new GameObject("Stones").transform;
-            };
-            location = new BattleLocation { Name = LocationNames.Battle };
-            location.Load(false, new BattleInfo
+            GridView view = null;
+            Application.LevelBuilders["Battle"] = () => view = GameHost.BuildGridView(new GameObject("GridView"));
+            var battle = new BattleLocation { Name = LocationNames.Battle };
+            location = battle;
+            battle.Load(false, new BattleInfo
             {
                 ClientMana = new Dictionary<BattleManaTypes, int>(),
                 EnemyMana = new Dictionary<BattleManaTypes, int>(),
                 EnemyPet = TypesConverter.PetDtoToEnemyPet(new PetDTO { Id = "mob", Nickname = "Mob", Genome = "_2_1_0_0" }),
                 ItemsMartix = Match3RulesTests.Board("GBYS", "BYSG", "YSGB", "RRGR")
             }, true);
-            Assert.True(GameHost.RunUntil(() => stones != null && stones.childCount == 16), "the grid view shows the grid");
+            Assert.True(GameHost.RunUntil(() => view != null && view.stones.childCount == 16), "the grid view shows the grid");
 
-            // The bottom row's match leaves gaps under the stones above (EmptyRowsFound); the battle then ends.
-            location.Match3Controller.Swap(new Point(2, 3), new Point(3, 3));
+            // The bottom row's match leaves gaps under the stones above (EmptyRowsFound), and they fall into them.
+            battle.Match3Controller.Swap(new Point(2, 3), new Point(3, 3));
+            Assert.True(GameHost.RunUntil(() => GameHost.ShowsTheBoard(view, battle.Match3Controller)));
             var end = new MessageBoxInfo("end");
-            location.Match3Controller.EndGame(new Match3GameEndedEventArgs { ViewData = end, IsImpotrant = true });
+            battle.Match3Controller.EndGame(new Match3GameEndedEventArgs { ViewData = end, IsImpotrant = true });
             MessageBox box = null;
             Assert.True(GameHost.RunUntil(() => (box = MessageBox.GetQueue().FirstOrDefault(b => b.ViewInitializer == end)) != null));
 
@@ -75,11 +85,6 @@ namespace Tests
                 GridView.GameExit -= exit;
             }
             Assert.Equal(1, exits);
-        }
-
-        private static GameObject Stone()
-        {
-            return (GameObject)Resources.Load(StonePrefab);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the game's Photon server: arena invitations, PvP and tower (mob) battles with fixed damage and mana per move, and the fighters' top.
+// Stand-in for the game's Photon server: arena invitations, PvP and tower (mob) battles with fixed damage and mana per move, a new grid after each move, and the fighters' top.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -215,6 +215,7 @@ namespace GameServerStandIn
                 EndBattle(battle, side, EventCodes.PlayerWinBattle);
                 return;
             }
+            SendNextGrid(battle);
             if (battle.WithMob)
             {
                 // The mob's move: fixed damage, sent as a turn timeout that gives the turn back.
@@ -286,9 +287,10 @@ namespace GameServerStandIn
                     }
                 });
             }
+            SendNextGrid(battle);
         }
 
-        // An elixir heals by its Health effect and is taken from the chest.
+        // An elixir adds its effects (Health, and the stones as mana) and is taken from the chest.
         private void UseElixir(Session session, byte op, string itemId)
         {
             Battle battle = FindBattle(session.User);
@@ -304,13 +306,18 @@ namespace GameServerStandIn
                 Respond(session, op, (short)OperationReturnCodes.NotYourTurn);
                 return;
             }
-            if (itemId == null || !Catalog.ElixirHealth.ContainsKey(itemId) || Store.ChestCount(pet, itemId) <= 0)
+            if (itemId == null || !Catalog.ElixirEffects.ContainsKey(itemId) || Store.ChestCount(pet, itemId) <= 0)
             {
                 Respond(session, op, (short)OperationReturnCodes.ElixirNotFound);
                 return;
             }
             Store.RemoveFromChest(pet, itemId, 1);
-            battle.Sides[side].Stats.HitPoints += Catalog.ElixirHealth[itemId];
+            Dictionary<string, int> effects = Catalog.ElixirEffects[itemId];
+            FighterStatsDTO stats = battle.Sides[side].Stats;
+            stats.HitPoints += effects.GetValueOrDefault("Health");
+            stats.RedStones += effects.GetValueOrDefault("RedStones");
+            stats.GreenStones += effects.GetValueOrDefault("GreenStones");
+            stats.BlueStones += effects.GetValueOrDefault("BlueStones");
             Store.Touch(session.User);
             Respond(session, op, 0);
             for (int i = 0; i < 2; i++)
@@ -393,6 +400,16 @@ namespace GameServerStandIn
             stats.RedStones += amount;
             stats.GreenStones += amount;
             stats.BlueStones += amount;
+        }
+
+        // The grid that both sides go on with once their board has no move left (BattleController.RequestNewGrid).
+        private void SendNextGrid(Battle battle)
+        {
+            battle.Grid = NewGrid();
+            foreach (Fighter fighter in battle.Sides.Where(s => s.User != null))
+            {
+                SendEvent(fighter.User, EventCodes.BattleGridGenerated, new Dictionary<byte, object> { { ParameterCode.Field, battle.Grid } });
+            }
         }
 
         private Battle FindBattle(User user)

@@ -50,7 +50,7 @@ namespace GameServerStandIn
             ChestItems = new Dictionary<string, Price>();
             MountSlotTypes = new Dictionary<string, string>();
             RecipeItems = new Dictionary<string, CraftingRecipeDTO>();
-            ElixirHealth = new Dictionary<string, int>();
+            ElixirEffects = new Dictionary<string, Dictionary<string, int>>();
             SkillCosts = new Dictionary<string, List<int>>();
             SkillManaCosts = new Dictionary<string, List<int[]>>();
             ActiveSkills = new HashSet<string>();
@@ -100,7 +100,7 @@ namespace GameServerStandIn
                     }
                     if (section.Name == "ElixirItems")
                     {
-                        ElixirHealth[entry.Name] = (int?)item["Effects"]?["Health"] ?? 0;
+                        ElixirEffects[entry.Name] = item["Effects"].ToObject<Dictionary<string, int>>();
                     }
                 }
             }
@@ -185,7 +185,8 @@ namespace GameServerStandIn
 
         public Dictionary<string, CraftingRecipeDTO> RecipeItems { get; private set; }
 
-        public Dictionary<string, int> ElixirHealth { get; private set; }
+        // Effect name (Health, RedStones, GreenStones, BlueStones) -> amount.
+        public Dictionary<string, Dictionary<string, int>> ElixirEffects { get; private set; }
 
         public string[] ShopItems { get; set; }
 

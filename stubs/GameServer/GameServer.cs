@@ -280,19 +280,6 @@ namespace GameServerStandIn
             }
         }
 
-        // Event BattleGridGenerated with the given grid (36 kinds, column by column) or a new one.
-        public bool SendBattleGrid(string userId, BattleObjectKind[] grid = null)
-        {
-            lock (SyncRoot)
-            {
-                User user = Store.FindById(userId);
-                return user != null && SendEvent(user, EventCodes.BattleGridGenerated, new Dictionary<byte, object>
-                {
-                    { ParameterCode.Field, grid ?? NewGrid() }
-                });
-            }
-        }
-
         #endregion
 
         private static void RegisterTypes()
