@@ -604,13 +604,12 @@ namespace Tests
         [Fact]
         public void TheOpponentLeavingWinsTheBattleAndLosingTheConnectionLeavesIt()
         {
-            BattleLocation battle = StartPvp(true);
+            StartPvp(true);
             rival.Peer.Disconnect();
             Assert.True(Run(Ended));
             AssertWon(10);
             Assert.Equal(string.Format(LocalizedData.GetString("Code.BattleController.OpponetnLeftYouWin"), rival.Pet.Nickname), ending.Text);
 
-            ending = null;
             rival = new Rival(GameHost.Server.Port);
             ((UIBattleController)UnityEngine.Object.FindObjectOfType(typeof(UIBattleController))).BackButton();
             StartPvp(true, false);
