@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ExitGames.Client.Photon;
 using games.BattleForNiria.Client.Networking;
+using Games.BattleForNiria.Common;
+using Games.BattleForNiria.Common.DataContracts;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
@@ -73,6 +76,19 @@ namespace Tests
             Assert.Equal(genome, Game.MyPet.Genom.ToString());
             Assert.Equal(user.Id, SavesManager.LastUserId);
             Assert.Equal(Game.ClientVersion, PlayerPrefs.GetString("ClientVersion"));
+        }
+
+        [Fact]
+        public void ACreatePetAnswerHoldingAnEmptyPetLeavesTheClientAuthenticated()
+        {
+            GameHost.BootWithServer();
+            PhotonServer.Instance.GetStrategy<AuthenticationStrategy>().ApplicationRegistration();
+            GameHost.WaitForState(StateType.Authenticated);
+            var noPet = new Dictionary<byte, object> { { ParameterCode.Pet, null } };
+
+            PhotonServer.Instance.OnOperationResponse(new OperationResponse { OperationCode = (byte)ProfileSetupOperationsEnum.CreatePet, Parameters = noPet });
+
+            Assert.Equal(StateType.Authenticated, State());
         }
 
         [Fact]

@@ -42,7 +42,7 @@ namespace games.BattleForNiria.Client.Networking
         {
             iPetLogger.Log(iPetLogger.LogTypes.Strategy, "Handling Pet Created Response");
             object pet;
-            if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Pet, out pet))
+            if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Pet, out pet) && pet != null)
             {
                 PetDTO petDto = (PetDTO)pet;
                 PlayerPet playerPet = TypesConverter.PetDtoToPlayerPet(petDto);

@@ -73,7 +73,7 @@ namespace games.BattleForNiria.Client.Networking
                         PlayerPet playerPet;
                         DateTime serverTimestamp;
 
-                        if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Pet, out param))
+                        if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Pet, out param) && param != null)
                         {
                             retrivedPet = ((PetDTO)param);
                             playerPet = TypesConverter.PetDtoToPlayerPet(retrivedPet);
