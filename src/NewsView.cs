@@ -16,10 +16,14 @@ public class NewsView : MonoBehaviour
 
     private void Awake()
     {
-        // Subscribed to a static event; Hide unsubscribes. Destroying the view another way leaves
-        // the handler attached.
+        // Subscribed to a static event; Hide and OnDestroy unsubscribe.
         games.BattleForNiria.Client.Networking.CommonAuthorisedStrategy.NewsReceived +=
             this.OnNewsReceived;
+    }
+
+    private void OnDestroy()
+    {
+        games.BattleForNiria.Client.Networking.CommonAuthorisedStrategy.NewsReceived -= this.OnNewsReceived;
     }
 
     public void Show()
