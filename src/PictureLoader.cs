@@ -39,7 +39,7 @@ public class PictureLoader : MonoBehaviour
     {
         var www = new WWW(url);
         yield return www;
-        texture = www.texture;
+        www.LoadImageIntoTexture((Texture2D)texture);
     }
 
     private IEnumerator LoadToSprite(string url, SimpleSprite sprite)

@@ -93,6 +93,19 @@ namespace Tests
         }
 
         [Fact]
+        public void PictureLoaderLoadsTheDownloadedImageIntoTheCallersTexture()
+        {
+            GameHost.Reset();
+            string url = "file://" + typeof(PictureLoader).Assembly.Location;
+            var texture = new Texture2D();
+
+            PictureLoader.Instance.LoadTexture(url, texture);
+            Engine.RunFrames(2);
+
+            Assert.Equal(url, texture.name);
+        }
+
+        [Fact]
         public void MessageBoxesAreShownOneAtATime()
         {
             BootSettled();

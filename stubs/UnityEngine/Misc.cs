@@ -346,6 +346,14 @@ namespace UnityEngine
         {
             get { return true; }
         }
+
+        // Puts the downloaded image (here its name and size) into the given texture.
+        public void LoadImageIntoTexture(Texture2D tex)
+        {
+            tex.name = texture.name;
+            tex.width = texture.width;
+            tex.height = texture.height;
+        }
     }
 
     public sealed class TouchScreenKeyboard
