@@ -118,10 +118,9 @@ namespace VK.VKApi
     public static void VideoSearch(string q, SortType sort, int hd, int count, int offset, ResponseCallback callback)
     {
       string strCallback = callback.Method.ToString().Remove(0, 5);
-      // sort is sent as the enum member's name, not its number, because enum ToString() gives the
-      // name. q is always sent, even when empty.
+      // sort is sent as its number, the code the API expects. q is always sent, even when empty.
       string strArg = "q:" + q
-                      + ((sort.ToString() == string.Empty) || (sort.ToString() == "-1") ? string.Empty : ";sort:" + sort)
+                      + ((sort.ToString() == string.Empty) || (sort.ToString() == "-1") ? string.Empty : ";sort:" + (int)sort)
                       + ((hd.ToString() == string.Empty) || (hd.ToString() == "-1") ? string.Empty : ";hd:" + hd)
                       + ((count.ToString() == string.Empty) || (count.ToString() == "-1") ? string.Empty : ";count:" + count)
                       + ((offset.ToString() == string.Empty) || (offset.ToString() == "-1") ? string.Empty : ";offset:" + offset);
