@@ -93,9 +93,9 @@ public class ChatController : BaseGenericSingleton<ChatController>
 
     public void AddMessage(ChatMessageEntry message)
 	{
-        // Removes one entry when the count reaches max minus one, so the list holds at most
-        // maxMessagesInStack - 1 messages; with 0 or less nothing is ever removed.
-        if (MessageEntries.Count == maxMessagesInStack - 1)
+        // Removes the oldest entry when the list is full, so it holds at most maxMessagesInStack
+        // messages; with 0 or less nothing is ever removed.
+        if (maxMessagesInStack > 0 && MessageEntries.Count == maxMessagesInStack)
 		{
             MessageEntries.RemoveAt(0);
 		}

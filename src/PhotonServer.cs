@@ -104,7 +104,7 @@ public class PhotonServer : BaseGenericSingleton<PhotonServer>, IPhotonPeerListe
 		}
 	}
 
-	private void OnApplicationExit()
+	private void OnApplicationQuit()
 	{
 		Disconnect();
 	}

@@ -64,7 +64,7 @@ public sealed class VKUtility : MonoBehaviour
     public static event Action<VKError> ErrorOccurred;
 
     /// <summary>
-    /// Must run before posting, because Update reads vkAppParams.ViewerId.
+    /// Must run before posting: Update waits for vkAppParams, whose ViewerId the posts use.
     /// </summary>
     public void Init()
     {
@@ -106,12 +106,12 @@ public sealed class VKUtility : MonoBehaviour
     }
 
     /// <summary>
-    /// Only one post runs at a time. The item stays queued (Peek) until a callback finishes or
-    /// fails it, and then Dequeue removes it.
+    /// Only one post runs at a time, and none before the launch parameters have arrived. The item
+    /// stays queued (Peek) until a callback finishes or fails it, and then Dequeue removes it.
     /// </summary>
     void Update()
     {
-        if(!isPosting && vkWallAttachments.Count > 0)
+        if(!isPosting && vkWallAttachments.Count > 0 && vkAppParams != null)
         {
             Debug.Log("New Posting process have been started");
             VKWallAttachments attachments = vkWallAttachments.Peek();
