@@ -222,7 +222,7 @@ public class Match3Controller : IDisposable
         {
             for (int col = 0; col < match3.gridWidth; col++)
             {
-                result.Add(new Point(row, col));
+                result.Add(new Point(col, row));
             }
         }
 
@@ -238,10 +238,10 @@ public class Match3Controller : IDisposable
         {
             for (int col = 0; col < match3.gridWidth; col++)
             {
-                if (match3.Grid[row][col].Type == Match3ItemType.Green)
+                if (match3.Grid[col][row].Type == Match3ItemType.Green)
                 {
-                    match3.Grid[row][col].Type = Match3ItemType.Red;
-                    result.Add(new Point(row, col));
+                    match3.Grid[col][row].Type = Match3ItemType.Red;
+                    result.Add(new Point(col, row));
                 }
             }
         }
@@ -262,9 +262,9 @@ public class Match3Controller : IDisposable
         {
             for (int col = 0; col < match3.gridWidth; col++)
             {
-                if (match3.Grid[row][col].Type == type)
+                if (match3.Grid[col][row].Type == type)
                 {
-                    result.Add(new Point(row, col));
+                    result.Add(new Point(col, row));
                 }
             }
         }
@@ -282,9 +282,9 @@ public class Match3Controller : IDisposable
         {
             for (int col = 0; col < match3.gridWidth; col++)
             {
-                if (match3.Grid[row][col].Type == type)
+                if (match3.Grid[col][row].Type == type)
                 {
-                    result.Add(new Point(row, col));
+                    result.Add(new Point(col, row));
                 }
             }
         }
@@ -351,7 +351,7 @@ public class Match3Controller : IDisposable
         {
             for (int y = center.y - 1; y <= center.y + 1; y++)
             {
-                if (x >= 0 && x < match3.gridHeight && y >= 0 && y < match3.gridWidth)
+                if (x >= 0 && x < match3.gridWidth && y >= 0 && y < match3.gridHeight)
                 {
                     if (x != center.x || y != center.y)
                     {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 
 /// <summary>
@@ -401,9 +402,7 @@ public class Match3
 		{
 			for(int j = 0; j < gridHeight; j++)
 			{	
-				// Note the argument order: j runs over height but is passed as col, and i is
-				// passed as row.
-				List<Point> match = GetHorizMatches(j, i);
+				List<Point> match = GetHorizMatches(i, j);
 				
 				if(match.Count > 2)
 				{	
@@ -424,9 +423,7 @@ public class Match3
 		{
 			for(int j = 0; j < gridWidth; j++)
 			{	
-				// Arguments are (row index, column index), the reverse of the parameter names, so
-				// i runs over height but lands in col.
-				List<Point> match = GerVerticalMatches(i, j);
+				List<Point> match = GerVerticalMatches(j, i);
 				
 				if(match.Count > 2)
 				{	
@@ -557,10 +554,9 @@ public class Match3
 					type = (Match3ItemType)UnityEngine.Random.Range (6, 8.5f);
 				}
 
-				// The int Range excludes its upper bound, so the last empty cell is never picked.
-				// With one empty cell the index is 0, but with no empty cells the list lookup
-				// throws.
-				int index = UnityEngine.Random.Range (0, emptyPoints.Count-1);
+				// The int Range excludes its upper bound, so any empty cell can be picked. With no
+				// empty cells the list lookup throws.
+				int index = UnityEngine.Random.Range (0, emptyPoints.Count);
 				Grid [emptyPoints [index].x] [emptyPoints [index].y].Type = type;
 
 				res.Add (new Match3Item (emptyPoints [index].x, emptyPoints [index].y, type));
@@ -694,14 +690,14 @@ public class Match3
 	}
 	
 	/// <summary>
-	/// Picks from plain types 1–4. With four exclusions every type is blocked, so the pick falls
-	/// back to a random type that may form a match.
+	/// Picks from plain types 1–4. With four different exclusions every type is blocked, so the
+	/// pick falls back to a random type that may form a match.
 	/// </summary>
 	Match3ItemType GetUniqueObjectType(List<Match3ItemType> excludingItemTypes)
 	{	
 		Match3ItemType res;
 		
-		if(excludingItemTypes.Count>0 && excludingItemTypes.Count<4)
+		if(excludingItemTypes.Count>0 && excludingItemTypes.Distinct().Count()<4)
 		{
 			List<Match3ItemType> variants = new List<Match3ItemType>();
 		
@@ -751,14 +747,13 @@ public class Match3
 
 	/// <summary>
 	/// Tries four offset patterns at each cell, two horizontal and two vertical. A pattern means
-	/// one swap would complete a line. Coordinates are passed to MatchPattern in the same reversed
-	/// order as above.
+	/// one swap would complete a line. MatchPattern gets (column, row).
 	/// </summary>
 	bool LookForPossibles()
 	{
-		for(int i = 0; i < gridHeight; i++)
+		for(int i = 0; i < gridWidth; i++)
 		{
-			for(int j = 0; j < gridWidth; j++)
+			for(int j = 0; j < gridHeight; j++)
 			{
 				//Cases:
 				//                0

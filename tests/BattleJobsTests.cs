@@ -146,6 +146,27 @@ namespace Tests
         }
 
         [Fact]
+        public void BoardsWiderOrTallerThanSquareAreMatchedAndSearchedForMoves()
+        {
+            Load("GBYSG",
+                 "BYSGB",
+                 "RRGRY");
+            List<Match3Event> wide = Swap(2, 2, 3, 2);
+            Assert.Equal(new[] { P(0, 2), P(1, 2), P(2, 2) }, Sorted(Assert.Single(Combinations(wide)).MatchList));
+            Assert.Equal(new[] { "...SG", "GBYGB", "BYSGY" }, Rows());
+            Assert.DoesNotContain(wide, e => e.EventType == Match3EventType.NoMoreMoves);
+            Assert.Equal(5, Combinations(UseSkill("skill_square", P(4, 1)))[0].MatchList.Count);
+
+            // The same board turned on its side.
+            Load("GBR", "BYR", "YSG", "SGR", "GBY");
+            List<Match3Event> tall = Swap(2, 2, 2, 3);
+            Assert.Equal(new[] { P(2, 0), P(2, 1), P(2, 2) }, Sorted(Assert.Single(Combinations(tall)).MatchList));
+            Assert.Equal(new[] { ".GB", ".BY", ".YS", "SGG", "GBY" }, Rows());
+            Assert.DoesNotContain(tall, e => e.EventType == Match3EventType.NoMoreMoves);
+            Assert.Equal(15, Combinations(UseSkill("skill_clean_field", null))[0].MatchList.Count);
+        }
+
+        [Fact]
         public void EachSkillEffectActsOnTheGrid()
         {
             string[] board = { "RGBYS", "GBYSR", "BYSRG", "YSRGB", "SRGBY" };
