@@ -839,10 +839,10 @@ public class GridView : PackedSprite
 
         iTween.MoveTo(firstItem.gameObject, iTween.Hash("position",
                                                         new Vector3(secondItem.transform.position.x, secondItem.transform.position.y, firstItem.transform.position.z),
-                                                        "time", timeToSwap, "easetype ", "linear"));
+                                                        "time", timeToSwap, "easetype", "linear"));
         iTween.MoveTo(secondItem.gameObject, iTween.Hash("position",
                                                         new Vector3(firstItem.transform.position.x, firstItem.transform.position.y, secondItem.transform.position.z),
-                                                        "time", timeToSwap, "easetype ", "linear"));
+                                                        "time", timeToSwap, "easetype", "linear"));
 
         // The grid entries are swapped at once while the tween is still running; any code reading
         // fieldView during the move sees the final layout, not the on-screen one.
@@ -864,7 +864,7 @@ public class GridView : PackedSprite
             // The view is returned to its pool before its shrink and explosion play; it stays in
             // fieldView until the loop below replaces it with an empty cell.
             PutItemIntoPool(fieldView[point.x][point.y]);
-            iTween.ScaleTo(fieldView[point.x][point.y].gameObject, iTween.Hash("scale", Vector3.one,
+            iTween.ScaleTo(fieldView[point.x][point.y].gameObject, iTween.Hash("scale", Vector3.zero,
                                                                                "time", timeToDisapearStones,
                                                                                "easetype", iTween.EaseType.linear));
 

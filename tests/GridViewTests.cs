@@ -65,9 +65,14 @@ namespace Tests
             }, true);
             Assert.True(GameHost.RunUntil(() => view != null && view.stones.childCount == 16), "the grid view shows the grid");
 
+            var cells = (Match3BaseItemView[][])GameHost.GetField(view, "fieldView");
+            Transform[] reds = { cells[0][3].transform, cells[1][3].transform, cells[3][3].transform };
+
             // The bottom row's match leaves gaps under the stones above (EmptyRowsFound), and they fall into them.
             battle.Match3Controller.Swap(new Point(2, 3), new Point(3, 3));
             Assert.True(GameHost.RunUntil(() => GameHost.ShowsTheBoard(view, battle.Match3Controller)));
+            // The matched stones shrank away.
+            Assert.All(reds, red => Assert.Equal(Vector3.zero, red.localScale));
             var end = new MessageBoxInfo("end");
             battle.Match3Controller.EndGame(new Match3GameEndedEventArgs { ViewData = end, IsImpotrant = true });
             MessageBox box = null;
