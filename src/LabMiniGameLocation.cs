@@ -54,6 +54,11 @@ public class LabMiniGameLocation : Match3Location
     /// </summary>
     public void InitializeMiniGame()
     {
+        if (this.Match3Controller != null)
+        {
+            this.Match3Controller.Dispose();
+        }
+
         var generator = new LabMatch3GridGenerator();
         this.Grid = generator.GenerateGrid(this.Match3GridWidth, this.Match3GridHeight);
         this.labMatch3Controller = new LabMatch3Controller();
