@@ -121,6 +121,12 @@ public class ArenaLobbyView : MonoBehaviour
             }
 
         }
+        else if (lastPageIndex > 0)
+        {
+            // A page past the last full one: paging restarts at page 0.
+            lastPageIndex = 0;
+            GetNextUser();
+        }
             //если врагов нет, то обнулить данные на виде
         else
         {

@@ -158,7 +158,9 @@ public class BattleItemsController : UIScrollList, IPowerController
 
             var powerView = item.GetComponent<PowerView>();
             itemViews.Add(slot.ChestItem.Id, powerView);
-            powerView.UpdateCooldown(0);
+            int cooldown;
+            cooldownedItems.TryGetValue(slot.ChestItem.Id, out cooldown);
+            powerView.UpdateCooldown(cooldown);
             AddItem(go);
             // PositionItems runs before the z shift, so the -1 is applied after the list has laid
             // the item out.

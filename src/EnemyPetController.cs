@@ -60,8 +60,8 @@ public class EnemyPetController : MonoBehaviour
             // Scale is applied after instantiation because PetLoader places the view at unit
             // scale.
             enemyPetView.transform.localScale = new Vector3(petScale, petScale, petScale);
-            // The layer is always "UI" by name, whatever the layer field holds.
-            enemyPetView.transform.SetLayerRecursively(LayerMask.NameToLayer("UI"));
+            // The layer is taken by name from the layer field.
+            enemyPetView.transform.SetLayerRecursively(LayerMask.NameToLayer(layer));
         }
     }
 

@@ -30,8 +30,8 @@ public class LabMatch3GridGenerator
             }
         }
 
-		// Random.Range on ints excludes the upper bound, so x lies in 0..width-2 and y in
-		// 0..height-2.
+		// Random.Range on ints excludes the upper bound, so x lies in 0..width-1 and y in
+		// 0..height-1.
 		Point randomPosition = GetRandomGridPoint(gridWidth, gridHeight);
 
 		float bonusSpawned = UnityEngine.Random.value;
@@ -162,7 +162,7 @@ public class LabMatch3GridGenerator
 
 	private Point GetRandomGridPoint(int width, int height)
 	{
-		var randomPosition = new Point(UnityEngine.Random.Range(0, width - 1), UnityEngine.Random.Range(0, height - 1));
+		var randomPosition = new Point(UnityEngine.Random.Range(0, width), UnityEngine.Random.Range(0, height));
 		return randomPosition;
 	}
 

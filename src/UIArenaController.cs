@@ -37,8 +37,8 @@ public class UIArenaController : UIRiggingViewController
     {
         iPetLogger.Log( iPetLogger.LogTypes.Domain, "Inviting {0} to battle", arenaLobbyView.enemy.UserId );
         GoogleAnalyticsHelper.Instance.LogPage( "Arena.Fight" );
-        // The fight button stays disabled until a purchase ends with success or cancel; a battle
-        // invite that goes through does not enable it here.
+        // The fight button stays disabled until a purchase ends with success or cancel, or the
+        // invite finds no connection; a battle invite that goes through does not enable it here.
         arenaLobbyView.fightButton.controlIsEnabled = false;
         InviteToBattle( arenaLobbyView.enemy.UserId );
         SoundPlayer.PlaySound( "ButtonClick" );
@@ -75,10 +75,14 @@ public class UIArenaController : UIRiggingViewController
 
         BattleStrategy battleStrategy = PhotonServer.Instance.GetStrategy<BattleStrategy>();
 
-        // No strategy means no connection, so the invite is dropped.
+        // No strategy means no connection, so the invite is dropped and the fight button freed.
         if (battleStrategy != null)
         {
             battleStrategy.InviteToBattle( userId );
+        }
+        else
+        {
+            arenaLobbyView.fightButton.controlIsEnabled = true;
         }
     }
 

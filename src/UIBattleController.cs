@@ -98,8 +98,7 @@ public class UIBattleController : MonoBehaviour
     private int enemyHealth;
 
     /// <summary>
-    /// Health change from the latest event only, since AccumulateHealth overwrites rather than
-    /// adds; reset to zero by ShowHealthHint.
+    /// Health change summed over the events since the last hint; reset to zero by ShowHealthHint.
     /// </summary>
     private int myHealthDelta;
     private int enemyHealthDelta;
@@ -495,10 +494,9 @@ public class UIBattleController : MonoBehaviour
 
     private void AccumulateHealth(int clientHealthValue, int enemyHealthValue)
     {
-        // Replaces the delta instead of adding to it, so only the last event before UpdateUI is
-        // shown.
-        myHealthDelta = clientHealthValue - myHealth;
-        enemyHealthDelta = enemyHealthValue - enemyHealth;
+        // Adds to the pending delta, so every event before UpdateUI is shown.
+        myHealthDelta += clientHealthValue - myHealth;
+        enemyHealthDelta += enemyHealthValue - enemyHealth;
 
         myHealth = clientHealthValue;
         enemyHealth = enemyHealthValue;
