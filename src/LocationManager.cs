@@ -18,8 +18,9 @@ public static class LocationManager
     }
 
     /// <summary>
-    /// Requires Game.CurrentLocation to be set. The old location is saved and disposed before the
-    /// new one is created, so its static event handlers are removed first.
+    /// Requires Game.CurrentLocation to be set. The new location is created first; when the factory
+    /// gives none, the old location stays current and null is returned. Otherwise the old one is
+    /// saved and disposed, so its static event handlers are removed, before the new one loads.
     /// </summary>
     public static Location ChangeLocation(LocationNames locationName, bool changeClientState, params object[] param)
     {
@@ -28,11 +29,15 @@ public static class LocationManager
 
         GoogleAnalyticsHelper.Instance.LogPage("Location." + locationName);
 
+        // The factory returns null for a name with no case or no config.
+        Location location = locationFactory.CreateGameLocation(locationName);
+        if (location == null)
+        {
+            return null;
+        }
+
         Game.CurrentLocation.Save();
         Game.CurrentLocation.Dispose();
-
-        // The factory can return null, which would throw at Load.
-        Location location = locationFactory.CreateGameLocation(locationName);
 
         location.Load(changeClientState, param);
         return location;
@@ -93,6 +98,9 @@ public static class LocationManager
         iPetLogger.Log(iPetLogger.LogTypes.Domain, "Entering to the game. Location name " + locationName);
 
         Location location = locationFactory.CreateGameLocation(locationName);
-        location.Load(changeClientState);
+        if (location != null)
+        {
+            location.Load(changeClientState);
+        }
     }
 }

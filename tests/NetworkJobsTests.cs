@@ -202,6 +202,12 @@ namespace Tests
                 Assert.True(GameHost.RunUntil(() => Game.CurrentLocation == location && Application.loadedLevelName == name.ToString()), name.ToString());
                 Assert.Equal(name, Game.LastLocationName);
             }
+
+            // A location the factory has no case for is not entered; the current one stays.
+            Location house = Game.CurrentLocation;
+            Assert.Null(LocationManager.ChangeLocation(LocationNames.Ocean));
+            LocationManager.EnterToGame(LocationNames.Park, true);
+            Assert.Same(house, Game.CurrentLocation);
         }
 
         [Fact]
