@@ -45,10 +45,16 @@ public class MapEnergyBonusController : MonoBehaviour
 
     /// <summary>
     /// The timestamp resets on every tap, so the next batch comes TimeInterval after the last
-    /// diamond was taken, not after it dropped.
+    /// diamond was taken, not after it dropped. A diamond already taken, still flying out, gives
+    /// nothing.
     /// </summary>
     public void ClickOnDiamond(MapEnergyDiamond Diamond)
     {
+        if (!diamondsOnMap.Contains(Diamond))
+        {
+            return;
+        }
+
         Game.MyPet.Energy += EnergyBonusFromDiamond;
 
         diamondsOnMap.Remove(Diamond);
