@@ -37,7 +37,9 @@ public class BackgroundMusic : MonoBehaviour
         }
         else
         {
+            // A second music object removes its own player and stays silent.
             Destroy(this);
+            return;
         }
 
         audioSource = GetComponent<AudioSource>();
@@ -77,7 +79,7 @@ public class BackgroundMusic : MonoBehaviour
     /// </summary>
     void OnEnable()
     {
-        if (isPlaying || playOnAwake)
+        if (audioSource != null && (isPlaying || playOnAwake))
         {
             if (Game.Settings.MusicOn)
             {

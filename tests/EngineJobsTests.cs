@@ -131,6 +131,9 @@ namespace Tests
                 soundButton.onButton.methodToInvoke = "SwitchBoth";
                 Engine.RunFrame();
                 Assert.True(music.loop);
+                // A second music object in the scene sets up no second track.
+                NewMusic();
+                Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)), a => ((AudioSource)a).loop);
                 Assert.True(SoundPlayer.Instance != null);
 
                 soundButton.onButton.Tap();
