@@ -82,11 +82,14 @@ public class GlobalBottomMenuView : MonoBehaviour
         panelTriggerBtn.SetValueChangedDelegate(PanelTriggerEventHandler);
         panelOpenBtn.SetValueChangedDelegate(PanelBtnEventHandler);
 
-        // A hidden state is restored without animation by snapping y to hiddenPanelYPosition.
+        // A hidden state is restored without animation by snapping y to hiddenPanelYPosition, and
+        // the menu items hear it so they block their input.
         if (lastPanelState == UIBistateInteractivePanel.STATE.OUT)
         {
             menuPanel.transform.localPosition = new Vector3(menuPanel.transform.localPosition.x, hiddenPanelYPosition, menuPanel.transform.localPosition.z);
             menuPanel.State = UIBistateInteractivePanel.STATE.OUT;
+            if (OnMenuPanelTransition != null)
+                OnMenuPanelTransition(false);
         }
 
         SetPanelSettings(lastPanelState == UIBistateInteractivePanel.STATE.OUT);

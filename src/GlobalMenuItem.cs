@@ -34,13 +34,13 @@ public abstract class GlobalMenuItem : MonoBehaviour
 	#endregion
 
 	#region Unity methods
-	private void OnEnable()
+	protected virtual void OnEnable()
 	{
 		// mainView must be assigned in the inspector. This subscription is removed in OnDisable.
 		mainView.OnMenuPanelTransition += OnPanelTransitionEventHandler;
 	}
 
-	private void OnDisable()
+	protected virtual void OnDisable()
 	{
 		mainView.OnMenuPanelTransition -= OnPanelTransitionEventHandler;
 	}

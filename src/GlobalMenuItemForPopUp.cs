@@ -15,8 +15,9 @@ public class GlobalMenuItemForPopUp : GlobalMenuItem
 	/// Subscribing in OnEnable means the item is already listening when the main view raises its
 	/// first checks in Start.
 	/// </summary>
-	private void OnEnable()
+	protected override void OnEnable()
 	{	
+		base.OnEnable();
 		if (boundedView == PopUpViewType.PetBook)
 		    mainView.OnNewSckillAvailable += CheckNewSkillsNumber;
 		if (boundedView == PopUpViewType.News)
@@ -25,8 +26,9 @@ public class GlobalMenuItemForPopUp : GlobalMenuItem
 			mainView.OnNewChatMessage += ChatMessageReceived;
 	}
 	
-	private void OnDisable()
+	protected override void OnDisable()
 	{	
+		base.OnDisable();
 		if (boundedView == PopUpViewType.PetBook)
 		    mainView.OnNewSckillAvailable -= CheckNewSkillsNumber;
 		if (boundedView == PopUpViewType.News)
