@@ -53,7 +53,7 @@ public class HouseTutorialView : SimpleTutorialView
         {
             this.trigger = triggerToSet;
             this.trigger.SetInputDelegate(this.InputDelegate);
-            this.trigger.AddDragDropDelegate(this.DragDropDelegate);
+            this.trigger.SetDragDropDelegate(this.DragDropDelegate);
         }
 
         // Common UI is hidden for drag steps so it can't block the drag, and shown again for tap
@@ -87,8 +87,7 @@ public class HouseTutorialView : SimpleTutorialView
             iTween.Stop(arrow.gameObject);
         }
 
-        // Turns off the lock colliders; a null entry is skipped here, though ActivateLocks does
-        // not skip one.
+        // Turns off the lock colliders; a null entry is skipped here, as in ActivateLocks.
         foreach (var collider in locks)
         {
             if (collider != null)
@@ -120,7 +119,10 @@ public class HouseTutorialView : SimpleTutorialView
                 StartCoroutine(MoveNextDelayed(moveNextDelay));
                 commonUI.SetActiveRecursively(false);
                 panel.gameObject.SetActiveRecursively(false);
-                arrow.renderer.enabled = false;
+                if (arrow != null)
+                {
+                    arrow.renderer.enabled = false;
+                }
             }
             else
             {
@@ -169,7 +171,10 @@ public class HouseTutorialView : SimpleTutorialView
     {
         foreach (var lck in locks)
         {
-            lck.enabled = toActivate;
+            if (lck != null)
+            {
+                lck.enabled = toActivate;
+            }
         }
     }
 
@@ -181,11 +186,17 @@ public class HouseTutorialView : SimpleTutorialView
 
     private void OnDragBegin()
     {
-        arrow.renderer.enabled = false;
+        if (arrow != null)
+        {
+            arrow.renderer.enabled = false;
+        }
     }
 
     private void OnDragEnded()
     {
-        arrow.renderer.enabled = true;
+        if (arrow != null)
+        {
+            arrow.renderer.enabled = true;
+        }
     }
 }

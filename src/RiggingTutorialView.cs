@@ -70,8 +70,8 @@ public class RiggingTutorialView : SimpleTutorialView
         {
             arrow.gameObject.active = false;
         }
-        // Passes true, so the locks stay enabled after the view is disabled as well.
-        ActivateLocks(true); // hacking
+        // The locks are released once the step is left.
+        ActivateLocks(false); // hacking
     }
 
     /// <summary>
@@ -131,7 +131,10 @@ public class RiggingTutorialView : SimpleTutorialView
     /// </summary>
     private void OnDragBegin()
     {
-        arrow.renderer.enabled = false;
+        if (arrow != null)
+        {
+            arrow.renderer.enabled = false;
+        }
         foreach (PackedSprite locked in disabledSlots)
         {
             locked.Color = redColor;
@@ -153,7 +156,10 @@ public class RiggingTutorialView : SimpleTutorialView
 
     private void OnDragEnded()
     {
-        arrow.renderer.enabled = true; // hacking
+        if (arrow != null)
+        {
+            arrow.renderer.enabled = true; // hacking
+        }
     }
 
     private void HandleDrop()

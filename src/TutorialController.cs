@@ -359,8 +359,9 @@ public class TutorialController : MonoBehaviour
     void OnTutorialBtnTap()
     {
         CreateTutorial();
-        // The current scene is marked as seen in memory and then stored. This assumes
-        // tutorialsStatus was loaded before, because it is read without a null check.
+        // The stored status is loaded, the current scene is marked as seen in it and it is stored
+        // again.
+        tutorialsStatus = GetTutorialsStatus();
         SetCurentTutorialStatus(true);
         SetTutorialsStatus(this.tutorialsStatus);
         SoundPlayer.PlaySound("ButtonClick");

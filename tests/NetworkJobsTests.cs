@@ -261,6 +261,36 @@ namespace Tests
             // The tutorial's steps up to the last: the pet chosen on PetSelectionTutorialView, then the RegisterView step.
             TutorialData.SelectedPet = new Pet("Tutor", new Genom("_1_0_2_0"));
             UIButton register = RegisterStep();
+            // Two steps before it, neither with an arrow: a house step with an empty lock entry that moves on after a
+            // delay, and a rigging step whose item is dragged onto its slot. Each step's UI lock holds while it is shown.
+            var steps = new GameObject("Steps");
+            steps.active = false;
+            HouseTutorialView house = GameHost.Wire(steps.AddComponent<HouseTutorialView>());
+            RiggingTutorialView rig = GameHost.Wire(steps.AddComponent<RiggingTutorialView>());
+            UIButton houseTap = new GameObject("HouseTap").AddComponent<UIButton>();
+            UIButton rigItem = new GameObject("RigItem").AddComponent<UIButton>();
+            rigItem.isDraggable = rig.triggerIsDraggable = house.moveNextDelayed = true;
+            house.moveNextDelay = 0.1f;
+            GameHost.SetField(house, "trigger", houseTap);
+            GameHost.SetField(rig, "trigger", rigItem);
+            GameHost.SetField(house, "arrow", null);
+            GameHost.SetField(rig, "arrow", null);
+            BoxCollider houseLock = new GameObject("HouseLock").AddComponent<BoxCollider>();
+            BoxCollider rigLock = new GameObject("RigLock").AddComponent<BoxCollider>();
+            ((List<BoxCollider>)GameHost.GetField(house, "locks")).AddRange(new[] { houseLock, null });
+            ((List<BoxCollider>)GameHost.GetField(rig, "uiLocks")).Add(rigLock);
+            GameHost.SetField(steps.AddComponent<TutorialViewsController>(), "tutorialViews",
+                new List<TutorialView> { house, rig, (RegisterView)UnityEngine.Object.FindObjectOfType(typeof(RegisterView)) });
+            steps.active = true;
+            Assert.True(houseLock.enabled);
+            Assert.False(rigLock.enabled);
+
+            houseTap.Tap();
+            Assert.True(GameHost.RunUntil(() => rig.enabled));
+            Assert.False(houseLock.enabled);
+            Assert.True(rigLock.enabled);
+            rigItem.DragDrop(new GameObject("Slot"));
+            Assert.False(rigLock.enabled);
 
             register.Tap();
 
@@ -270,6 +300,13 @@ namespace Tests
             Assert.Equal("_1_0_2_0", Game.MyPet.Genom.ToString());
             Assert.Equal(LocationNames.House_Room00, Game.CurrentLocation.Name);
             Assert.Equal(user.Id, SavesManager.LastUserId);
+
+            // The house's help button marks the house's help as seen.
+            TutorialController help = new GameObject("Help").AddComponent<TutorialController>();
+            help.TutorialBtn = new GameObject("HelpButton", typeof(UIButton));
+            help.CreateTutorialBtn();
+            help.transform.Find("tutorial_btn").GetComponent<UIButton>().Tap();
+            Assert.Equal("0100000000", PlayerPrefs.GetString("TutorialEnable_" + user.Id));
         }
 
         // ---- helpers ----
