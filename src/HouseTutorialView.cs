@@ -181,7 +181,7 @@ public class HouseTutorialView : SimpleTutorialView
     private void RotateMenuTriggerBtn()
     {
         // Turns the menu button half a turn around its own forward axis so it flips orientation.
-        triggerMenuBtn.transform.RotateAroundLocal(triggerMenuBtn.transform.forward, (float) System.Math.PI);
+        triggerMenuBtn.transform.RotateAroundLocal(Vector3.forward, (float) System.Math.PI);
     }
 
     private void OnDragBegin()

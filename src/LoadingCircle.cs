@@ -19,6 +19,6 @@ public class LoadingCircle : MonoBehaviour
     {
         // The angle step is realTime.independentTime scaled by multiplier, so a negative
         // multiplier reverses the spin.
-        transform.RotateAroundLocal(transform.forward, realTime.independentTime * multiplier);
+        transform.RotateAroundLocal(Vector3.forward, realTime.independentTime * multiplier);
     }
 }

@@ -181,7 +181,7 @@ public class RiggingTutorialView : SimpleTutorialView
 
     private void RotateMenuTriggerBtn()
     {
-        menuTriggerBtn.transform.RotateAroundLocal( menuTriggerBtn.transform.forward, Mathf.PI ); // hacking
+        menuTriggerBtn.transform.RotateAroundLocal( Vector3.forward, Mathf.PI ); // hacking
     }
 
     /// <summary>
