@@ -179,8 +179,7 @@ public class MapEnergyBonusController : MonoBehaviour
     {
         for (int i = 0; i < count; i++)
         {
-            // Saved x and y are world positions but are applied here as local positions, which
-            // match only while this object sits at the world origin.
+            // Saved positions are local to this object, as they are applied here.
             Vector3 pos = new Vector3(positions[i].x, positions[i].y, positions[i].z);
 
             diamondsOnMap.Add(CreateDiamond(pos));
@@ -208,8 +207,8 @@ public class MapEnergyBonusController : MonoBehaviour
         foreach (var item in diamondsOnMap)
         {
             ObjectPos data = new ObjectPos();
-            data.x = item.gameObject.transform.position.x;
-            data.y = item.gameObject.transform.position.y;
+            data.x = item.gameObject.transform.localPosition.x;
+            data.y = item.gameObject.transform.localPosition.y;
             data.z = item.gameObject.transform.localPosition.z;
             MapEnergyBonusInfo.DiamondsPos.Add(data);
         }
