@@ -152,7 +152,7 @@ public class BookQuestsController : MonoBehaviour
 			// selection.
 			if (selectedQuest != null) {
 				ShowQuestInfo(selectedQuest);
-				item.Select(true);
+				item.Select(item.quest.Equals(selectedQuest));
 				break;
 			} else {
 				acceptButton.controlIsEnabled = false;

@@ -106,7 +106,7 @@ public class BookRecipiesController : MonoBehaviour
                                        this.selectedRecipe.recipeItem.Name, this.selectedRecipe.recipeItem.Id);
             PurchaseManager.Instance.BuyProduct(p, Game.MyPet.Balance, true);
             // The collider is disabled to block repeated clicks while the purchase is pending; it
-            // is enabled again on purchase success or cancel.
+            // is enabled again on purchase success, refusal or cancel.
             this.buyButton.collider.enabled = false;
         }
     }
@@ -226,11 +226,13 @@ public class BookRecipiesController : MonoBehaviour
     }
 
     /// <summary>
-    /// The buy button stays disabled on this path until a purchase succeeds or is canceled.
+    /// A refused purchase enables the buy button again, as a canceled one does.
     /// </summary>
     private void PetUpdateStrategy_CantBuyRecipe(object sender, System.EventArgs e)
     {
         var d = new MessageBoxInfo(LocalizedData.GetString("Code.BookRecipiesController.CantBuyRecipie"));
         MessageBox.Show(d);
+
+        this.buyButton.collider.enabled = true;
     }
 }

@@ -56,11 +56,14 @@ public class CraftRecipesController : MonoBehaviour
 
         RecipeListItem item = itemObj.GetComponent<RecipeListItem>();
 
-        // Each recipe needs at least two source Ids. The icon objects are not parented to the list
-        // item.
+        // Each recipe needs at least two source Ids. The icon objects are parented to the list
+        // item, so clearing the list destroys them with it.
         GameObject item1 = (GameObject)Instantiate(Resources.Load("Items/" + recipe.SourceItemIds[0]));
         GameObject item2 = (GameObject)Instantiate(Resources.Load("Items/" + recipe.SourceItemIds[1]));
         GameObject item3 = (GameObject)Instantiate(Resources.Load("Items/" + recipe.ResultItemId));
+        item1.transform.parent = itemObj.transform;
+        item2.transform.parent = itemObj.transform;
+        item3.transform.parent = itemObj.transform;
         item1.transform.localPosition = new Vector3(0, 0, -2);
         item2.transform.localPosition = new Vector3(0, 0, -2);
         item3.transform.localPosition = new Vector3(0, 0, -2);

@@ -30,9 +30,8 @@ public class GenomGenerator : MonoBehaviour
 
             case Gender.Female:
                 {
-                    // Both branches read cfg.Kid.MaleParts.
-                    genom.BodyId = UnityEngine.Random.Range(0, cfg.Kid.MaleParts.Length);
-                    genom.TextureId = UnityEngine.Random.Range(0, cfg.Kid.MaleParts[genom.BodyId].Textures.Length);
+                    genom.BodyId = UnityEngine.Random.Range(0, cfg.Kid.FemaleParts.Length);
+                    genom.TextureId = UnityEngine.Random.Range(0, cfg.Kid.FemaleParts[genom.BodyId].Textures.Length);
                     break;
                 }
 

@@ -291,9 +291,13 @@ public class InventoryView : MonoBehaviour
         AssertUtils.NotNull(chest, "chest");
         AssertUtils.NotNull(dropStrategy, "dropStrategy");
 
+        // The previous chest's subscription is removed, so only the given chest rebuilds the list.
+        if (this.chest != null)
+        {
+            this.chest.ChestChanged -= new EventHandler<ChestChangedEventArgs>(Chest_ChestChanged);
+        }
+
         this.chest = chest;
-        // Each call adds another subscription, so calling Initialize twice makes every change
-        // rebuild the list twice.
         this.chest.ChestChanged += new EventHandler<ChestChangedEventArgs>(Chest_ChestChanged);
         this.dropStrategy = dropStrategy;
 
@@ -309,7 +313,8 @@ public class InventoryView : MonoBehaviour
         {
             tabs[i].name = i.ToString();
             // OnTabSwitch is copied as it is now; handlers added to it later are not seen by the
-            // tabs.
+            // tabs. The copy added by an earlier call is removed first.
+            tabs[i].RemoveInputDelegate(OnTabSwitch);
             tabs[i].AddInputDelegate(OnTabSwitch);
         }
 

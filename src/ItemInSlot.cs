@@ -70,15 +70,19 @@ using System;
 
         /// <summary>
         /// These operators compare ID only, unlike Equals, which also compares Index. Two entries
-        /// with the same ID and different indices are == but not Equals.
+        /// with the same ID and different indices are == but not Equals. A null is == only to null.
         /// </summary>
         public static bool operator ==(ItemInSlot a, ItemInSlot b)
         {
+            if (ReferenceEquals(a, null) || ReferenceEquals(b, null))
+            {
+                return ReferenceEquals(a, b);
+            }
             return a.ID == b.ID;
         }
 
         public static bool operator !=(ItemInSlot a, ItemInSlot b)
         {
-            return a.ID != b.ID;
+            return !(a == b);
         }
     }

@@ -193,8 +193,13 @@ public class MountsInventoryView : MonoBehaviour
     {
         AssertUtils.NotNull(chest, "chest");
 
+        // The previous chest's subscription is removed, so only the given chest rebuilds the list.
+        if (this.chest != null)
+        {
+            this.chest.ChestChanged -= new EventHandler<ChestChangedEventArgs>(Chest_ChestChanged);
+        }
+
         this.chest = chest;
-        // Each Initialize call adds another subscription.
         this.chest.ChestChanged += new EventHandler<ChestChangedEventArgs>(Chest_ChestChanged);
 
         uiScrollList = transform.GetComponentInChildren<UIScrollListExtended>();
@@ -264,8 +269,10 @@ public class MountsInventoryView : MonoBehaviour
     /// </summary>
     public void HideImmediate()
     {
-        // Instant version of Reveal; the direction depends on the current isVisible.
+        // Instant version of Reveal; the panel is marked hidden first, so it moves down as Reveal
+        // does when hiding.
         float delta = upPivot.position.y - downPivot.position.y;
+        isVisible = false;
 
         if (revealButton == null)
         {

@@ -146,8 +146,8 @@ public class PetView : MonoBehaviour
     public float PlayAnimation(string animationClip, AnimationPlayMode mode, AnimationType type)
     {
         AnimationClip clip = null;
-        // Clips are cached by name across pets; a failed load caches null as well, so the load is
-        // not retried.
+        // Clips are cached by name across pets; a failed load is not cached and plays nothing, so
+        // the load is tried again on the next call.
         if (!Game.clipsCache.ContainsKey(animationClip))
         {
             PetPartsConfig config = Game.Configuration.PetPartsConfig;
@@ -156,6 +156,7 @@ public class PetView : MonoBehaviour
             if (clip == null)
             {
                 Debug.LogWarning("could not load " + animationClip + " at " + path);
+                return 0f;
             }
 
             Game.clipsCache.Add(animationClip, clip);
@@ -264,6 +265,7 @@ public class PetView : MonoBehaviour
     {
         StopAllAnimations();
         Dress(rig);
+        PlayAnimation(animationClip, AnimationPlayMode.Queue, AnimationType.Idle);
         PetPhrasesController.EnqeuePhrase(PhraseType.ClothDressed);        
     }
 

@@ -422,17 +422,22 @@ public class PlayerPet : Pet, IDisposable
             {
                 r.SourceItemIds.Sort();
                 recipe.SourceItemIds.Sort();
+                bool same = true;
                 for (int i = 0; i < r.SourceItemIds.Count; i++)
                 {
                     if (r.SourceItemIds[i] != recipe.SourceItemIds[i])
                     {
-                        // The first recipe with the same result and source count decides the
-                        // answer; later entries are not checked.
-                        return false;
+                        // A recipe with other sources does not decide the answer; later entries
+                        // are checked too.
+                        same = false;
+                        break;
                     }
                 }
 
-                return true; 
+                if (same)
+                {
+                    return true;
+                }
             }
         }
 

@@ -55,7 +55,7 @@ public class Quest : IEntity<string>
 	public List<string> RequiredQuests { get; set; }
 
 	/// <summary>
-	/// Quests are equal by Id alone; GetHashCode is not based on Id.
+	/// Quests are equal by Id alone, and GetHashCode is based on Id alone.
 	/// </summary>
 	public override bool Equals(object obj)
 	{
@@ -69,7 +69,7 @@ public class Quest : IEntity<string>
 
 	public override int GetHashCode()
 	{
-		return base.GetHashCode();
+		return Id != null ? Id.GetHashCode() : 0;
 	}
 
 	/// <summary>

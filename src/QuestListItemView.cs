@@ -65,13 +65,16 @@ public class QuestListItemView : UIListItemContainer
 	public void Enable()
 	{
 		disabled = false;
-		avatar.controlIsEnabled = true;
+		// Before Initialize there is no avatar yet; Initialize applies the flag to it.
+		if (avatar != null)
+			avatar.controlIsEnabled = true;
 	}
 
 	public void Disable()
 	{
 		disabled = true;
-		avatar.controlIsEnabled = false;
+		if (avatar != null)
+			avatar.controlIsEnabled = false;
 	}
 
 	public void Click()

@@ -42,7 +42,8 @@ public abstract class SlotView : UIButton
     /// </summary>
     public void SetNormalState()
     {
-        // Only the button Color is reset here; the material _Color keeps the last highlight.
+        // The shader color and the button Color are reset together, as HighlightSlot sets them.
+        this.renderer.material.SetColor("_Color", normalColor);
         this.Color = normalColor;
     }
 }

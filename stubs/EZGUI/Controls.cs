@@ -192,6 +192,11 @@ public abstract class AutoSpriteControlBase : AutoSpriteBase, IUIObject
         inputDelegate += del;
     }
 
+    public void RemoveInputDelegate(EZInputDelegate del)
+    {
+        inputDelegate -= del;
+    }
+
     public void SetValueChangedDelegate(EZValueChangedDelegate del)
     {
         changeDelegate = del;
