@@ -353,6 +353,25 @@ namespace Tests
         }
 
         [Fact]
+        public void GeneratedFemaleGenomesTakeTheFemaleParts()
+        {
+            // One female body with one texture beside three male bodies with three textures each.
+            var config = new PetPartsConfig();
+            var male = new PartsConfig { Textures = new[] { "a", "b", "c" } };
+            config.Kid.MaleParts = new[] { male, male, male };
+            config.Kid.FemaleParts = new[] { new PartsConfig { Textures = new[] { "f" } } };
+            for (int i = 0; i < 100; i++)
+            {
+                Genom genom = GenomGenerator.GenerateGenom(config);
+                if (genom.Gender == (int)Gender.Female)
+                {
+                    Assert.Equal(0, genom.BodyId);
+                    Assert.Equal(0, genom.TextureId);
+                }
+            }
+        }
+
+        [Fact]
         public void EffectParametersArriveAsTheFactoryCastsThem()
         {
             StartIn(SystemLanguage.English);
