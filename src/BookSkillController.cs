@@ -116,9 +116,9 @@ public class BookSkillController : MonoBehaviour, IPowerController
     {
         if (selectedSkill != null)
         {
-            // The next level's cost, as UpdateUI shows it, is charged in the second Money component,
-            // and the skill's current level is sent with the purchase.
-            Purchase purchase = new SkillPurchase(new Money(0, SkillFactory.CreateSkill(selectedSkill.Id, selectedSkill.SkillLevel + 1).Cost), selectedSkill.Name, selectedSkill.Id, selectedSkill.SkillLevel);
+            // The cost is charged in the second Money component, and the skill's current level is
+            // sent with the purchase.
+            Purchase purchase = new SkillPurchase(new Money(0, selectedSkill.Cost), selectedSkill.Name, selectedSkill.Id, selectedSkill.SkillLevel);
             PurchaseManager.Instance.BuyProduct(purchase, Game.MyPet.Balance, true);
             // Disable skill selection while buying one.
             views[selectedSkill.Id].SetCircleVisible(true);
