@@ -553,8 +553,7 @@ namespace GameServerStandIn
             {
                 string genome = Get<string>(p, ParameterCode.Genome);
                 string[] parts = (genome ?? string.Empty).Split(new[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
-                int number;
-                if (parts.Length != 4 || !parts.All(part => int.TryParse(part, out number)))
+                if (parts.Length != 4 || !parts.All(part => int.TryParse(part, out _)))
                 {
                     Respond(session, op, NotSupported, null, "Bad genome");
                     return;
