@@ -227,7 +227,7 @@ namespace GameServerStandIn
                 pet.Experience += reward.Experience;
                 pet.RealMoney += reward.RealMoney;
                 pet.VirtualMoney += reward.VirtualMoney;
-                pet.PortalProgress = (byte)Math.Min(255, pet.PortalProgress + reward.PortalProgress);
+                pet.PortalProgress = (byte)Math.Min(byte.MaxValue, pet.PortalProgress + reward.PortalProgress);
                 foreach (ChestItemDTO item in reward.ChestItems ?? new List<ChestItemDTO>())
                 {
                     Store.AddToChest(pet, item.Id, item.ItemsCount);
