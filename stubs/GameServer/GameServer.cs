@@ -227,7 +227,7 @@ namespace GameServerStandIn
                 pet.Experience += reward.Experience;
                 pet.RealMoney += reward.RealMoney;
                 pet.VirtualMoney += reward.VirtualMoney;
-                pet.PortalProgress = (byte)Math.Min(255, pet.PortalProgress + reward.PortalProgress);
+                pet.PortalProgress = (byte)Math.Min(byte.MaxValue, pet.PortalProgress + reward.PortalProgress);
                 foreach (ChestItemDTO item in reward.ChestItems ?? new List<ChestItemDTO>())
                 {
                     Store.AddToChest(pet, item.Id, item.ItemsCount);
@@ -553,8 +553,7 @@ namespace GameServerStandIn
             {
                 string genome = Get<string>(p, ParameterCode.Genome);
                 string[] parts = (genome ?? string.Empty).Split(new[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
-                int number;
-                if (parts.Length != 4 || !parts.All(part => int.TryParse(part, out number)))
+                if (parts.Length != 4 || !parts.All(part => int.TryParse(part, out _)))
                 {
                     Respond(session, op, NotSupported, null, "Bad genome");
                     return;
