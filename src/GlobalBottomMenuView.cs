@@ -167,8 +167,8 @@ public class GlobalBottomMenuView : MonoBehaviour
     #region Event handlers
     private void NewsReceived(object sender, NewsReceivedEventArgs evtArgs)
     {
-        // News must implement ICollection<NewsData>. An empty batch raises no event.
-        if (((ICollection<NewsData>)evtArgs.News).Count == 0)
+        // An empty batch raises no event.
+        if (evtArgs.News.Count == 0)
             return;
 
         if (OnUpToMinuteNewsAppeared != null)
