@@ -42,9 +42,9 @@ public abstract class MessageBoxView : PackedSprite, IMessageBoxView
 
         textMessage.Text = message.ViewInitializer.Text;
 
-        var oktest = okButton.GetComponent<UIButton>();
-        oktest.scriptWithMethodToInvoke = this;
-        oktest.methodToInvoke = "OkButtonHandler";
+        var okBtn = okButton.GetComponent<UIButton>();
+        okBtn.scriptWithMethodToInvoke = this;
+        okBtn.methodToInvoke = "OkButtonHandler";
     }
 
     protected virtual void OkButtonHandler()
