@@ -36,9 +36,8 @@ public class Bubble : MonoBehaviour
             Destroy(Bubble.instance.gameObject);
         }
 
-        GameObject dialogsPrefab = null;
-        dialogsPrefab = Resources.Load("UI/Bubble") as GameObject;
-        GameObject bgo = (GameObject)Instantiate(dialogsPrefab, Vector3.zero, Quaternion.identity);
+        GameObject bubblePrefab = Resources.Load("UI/Bubble") as GameObject;
+        GameObject bgo = (GameObject)Instantiate(bubblePrefab, Vector3.zero, Quaternion.identity);
         bgo.transform.parent = pivot;
         bgo.transform.localPosition = Vector3.zero;
         Bubble.instance = bgo.GetComponent<Bubble>();
