@@ -18,7 +18,6 @@ public class LocalizedSprite : MonoBehaviour
             var instance = (GameObject)Instantiate(obj, transform.position, Quaternion.identity);
             instance.transform.parent = transform;
             instance.transform.localPosition = new Vector3(0, 0, 0);
-            instance.transform.localPosition = new Vector3(0, 0, 0);
         }
         else
         {
