@@ -383,10 +383,10 @@ public class TutorialController : MonoBehaviour
         // name, so CreateTutorialBtn must keep naming it "tutorial_btn".
         for (int i = base.transform.childCount - 1; i >= 0; i--)
         {
-            var chId = transform.GetChild(i).gameObject;
+            var child = transform.GetChild(i).gameObject;
 
-            if (chId.name != "tutorial_btn")
-                Destroy(chId);  
+            if (child.name != "tutorial_btn")
+                Destroy(child);  
         }
 
         if (tutorial_btn == null)
