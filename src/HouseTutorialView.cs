@@ -146,10 +146,10 @@ public class HouseTutorialView : SimpleTutorialView
     {
         switch (parms.evt)
         {
-            case EZDragDropEvent.DRAG_BEGIN:
+            case EZDragDropEvent.Begin:
                 OnDragBegin();
                 break;
-            case EZDragDropEvent.DRAGDROP_EXIT:
+            case EZDragDropEvent.DragExit:
                 OnDragEnded();
                 break;
         }

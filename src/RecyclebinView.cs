@@ -72,16 +72,16 @@ public class RecyclebinView : UIButton
     void OnEZDragDrop(EZDragDropParams parms)
     {
       
-        if(parms.evt==EZDragDropEvent.OnPenetration)
+        if(parms.evt==EZDragDropEvent.DragEnter)
         {
             preOpenedState.SetActiveRecursively(false);
         }
-        if (parms.evt == EZDragDropEvent.OnPenetrationExit)
+        if (parms.evt == EZDragDropEvent.DragExit)
         {
             preOpenedState.SetActiveRecursively(true);
         }
 
-        if (parms.evt == EZDragDropEvent.Drop)
+        if (parms.evt == EZDragDropEvent.Dropped)
         {
             ItemView item = parms.dragObj.gameObject.GetComponent<ItemView>();
             // Only items from a rigging strategy can be binned; other drops just close the bin.

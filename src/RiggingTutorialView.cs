@@ -36,7 +36,7 @@ public class RiggingTutorialView : SimpleTutorialView
 
 
     /// <summary>
-    /// Set by DROP_VALIDATE and cleared by DROP_CANCELED; HandleDrop advances only while it is
+    /// Set by DragEnter and cleared by DragExit; HandleDrop advances only while it is
     /// true.
     /// </summary>
     private bool canBeDropped; // hacking
@@ -94,22 +94,22 @@ public class RiggingTutorialView : SimpleTutorialView
     {
         switch (parms.evt)
         {
-            case EZDragDropEvent.DRAG_BEGIN:
+            case EZDragDropEvent.Begin:
                 OnDragBegin();
                 break;
-            case EZDragDropEvent.DRAG_CANCELED:
+            case EZDragDropEvent.Cancelled:
                 OnDragCanceled();
                 break;
-            case EZDragDropEvent.DRAG_END:
+            case EZDragDropEvent.CancelDone:
                 OnDragEnded();
                 break;
-            case EZDragDropEvent.DROP_CANCELED:
+            case EZDragDropEvent.DragExit:
                 canBeDropped = false;
                 break;
-            case EZDragDropEvent.DROP_VALIDATE:
+            case EZDragDropEvent.DragEnter:
                 canBeDropped = true;
                 break;
-            case EZDragDropEvent.DROP:
+            case EZDragDropEvent.Dropped:
                 HandleDrop();
                 break;
         }

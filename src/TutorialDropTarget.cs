@@ -12,7 +12,7 @@ public class TutorialDropTarget : MonoBehaviour
 
     public void OnEZDragDrop(EZDragDropParams param)
     {
-        if (param.evt == EZDragDropEvent.DRAGDROP)
+        if (param.evt == EZDragDropEvent.Dropped)
         {
             IUIObject dragObj = param.dragObj;
             // Snaps the dropped object onto this target and marks the drop as handled.

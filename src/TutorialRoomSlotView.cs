@@ -14,7 +14,7 @@ public class TutorialRoomSlotView : RoomSlotView
             return;
         }
         
-        if (param.evt == EZDragDropEvent.DRAGDROP)
+        if (param.evt == EZDragDropEvent.Dropped)
         {
             ItemView item = param.dragObj.transform.GetComponent<ItemView>();
 
