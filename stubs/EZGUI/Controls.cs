@@ -41,18 +41,8 @@ public enum EZDragDropEvent
 
     // Other names the project's EZ GUI has for the same events.
     Start = Begin,
-    DRAG_BEGIN = Begin,
-    OnPenetration = DragEnter,
-    DROP_VALIDATE = DragEnter,
-    OnPenetrationExit = DragExit,
-    DROP_CANCELED = DragExit,
-    DRAGDROP_EXIT = DragExit,
     Cancel = Cancelled,
-    DRAG_CANCELED = Cancelled,
-    DRAG_END = CancelDone,
     Drop = Dropped,
-    DROP = Dropped,
-    DRAGDROP = Dropped,
     DragDrop = Dropped
 }
 
