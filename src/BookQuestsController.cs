@@ -200,10 +200,10 @@ public class BookQuestsController : MonoBehaviour
 	/// </summary>
 	public QuestTaskListItem CreateTaskListItem(QuestTask task)
 	{
-		GameObject deadpool = Instantiate(taskItemPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject taskItemObject = Instantiate(taskItemPrefab, Vector3.zero, Quaternion.identity) as GameObject;
 		GameObject asset = Instantiate(Resources.Load("Items/" + task.TargetId)) as GameObject;
 
-		QuestTaskListItem questTask = deadpool.GetComponent<QuestTaskListItem>();
+		QuestTaskListItem questTask = taskItemObject.GetComponent<QuestTaskListItem>();
 
 		questTask.Text = string.Format("{0} / {1}", task.CurrentProgress, task.TargetProgress);
 
