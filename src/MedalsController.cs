@@ -339,7 +339,7 @@ public class MedalsController : MonoBehaviour, IMedalsController
             // returns to 0.
             int x = 0; //Ряд
             GameObject itemObj = null;
-            MedalItemView[] gets = null;
+            MedalItemView[] rowSlots = null;
             //Лог для медалей в конкретном блоке
             for (int i = 0; i < allMedals.Count; i++)
             {
@@ -353,17 +353,17 @@ public class MedalsController : MonoBehaviour, IMedalsController
                     {
                         //Создает объект лога, содержащий префабы медалей
                         itemObj = (GameObject) Instantiate(listItemPrefab, new Vector3(0, 0, -1), Quaternion.identity);
-                        gets = itemObj.GetComponentsInChildren<MedalItemView>();
+                        rowSlots = itemObj.GetComponentsInChildren<MedalItemView>();
                         //добавляет объект в скролл лист
                         scrollList.AddItem(itemObj);
                     }
                     
                     //байндит медаль к слоту
-                    MedalItemView slot = gets[x];
+                    MedalItemView slot = rowSlots[x];
                     //сохраняет слот в список
                     medalSlots.Add(slot);
                     // The listItemPrefab must contain at least itemsInBlock MedalItemView
-                    // children, or gets[x] goes out of range.
+                    // children, or rowSlots[x] goes out of range.
                     slot.Medal = allMedals[i];
 
                     //загружает иконку медали из папки ресурсов  
@@ -381,7 +381,7 @@ public class MedalsController : MonoBehaviour, IMedalsController
                     medalPrefab.transform.position = medalPrefab.transform.position + Vector3.forward;
     
                     //устанавливает иконку медали дочерним обьектом для слота в логе
-                    medalPrefab.transform.parent = gets[x].transform;
+                    medalPrefab.transform.parent = rowSlots[x].transform;
                     medalPrefab.transform.localPosition = new Vector3(0, 0, -1);
 
                     //проверяет, имеет ли питомец медаль, и, если имеет, делает иконку активной, в противном случае - неактивной
