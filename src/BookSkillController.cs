@@ -71,7 +71,7 @@ public class BookSkillController : MonoBehaviour, IPowerController
 
     protected void Start()
     {
-        bool disableButton = true;
+        bool firstSkill = true;
         stoneRedLabel.Text = string.Empty;
         learnButton.controlIsEnabled = false;
 
@@ -102,9 +102,9 @@ public class BookSkillController : MonoBehaviour, IPowerController
             scroolList.AddItem(transform.gameObject);
 
             // The first skill in the list is selected on open so the details panel is never empty.
-            if (disableButton)
+            if (firstSkill)
             {
-                disableButton = false;
+                firstSkill = false;
                 UsePower(skill, new ContextData());
             }
         }
