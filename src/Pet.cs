@@ -111,7 +111,7 @@ public class Pet
         set
         {
             // Clamped to [0, MaxEnergyWithEffects], so that value must be set before energy is.
-            energy = (int)UnityEngine.Mathf.Clamp(value, 0, MaxEnergyWithEffects);
+            energy = UnityEngine.Mathf.Clamp(value, 0, MaxEnergyWithEffects);
         }
     }
 

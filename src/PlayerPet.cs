@@ -562,8 +562,8 @@ public class PlayerPet : Pet, IDisposable
     {
         // The config tables are zero-based while levels start at 1, so level 1 reads index 0.
         Health = Game.Configuration.LevelDependentStatsConfig.HealthFlow[Level - 1];
-        Attack = (float)Game.Configuration.LevelDependentStatsConfig.AttackFlow[Level - 1];
-        Defence = (float)Game.Configuration.LevelDependentStatsConfig.DefenceFlow[Level - 1];
+        Attack = Game.Configuration.LevelDependentStatsConfig.AttackFlow[Level - 1];
+        Defence = Game.Configuration.LevelDependentStatsConfig.DefenceFlow[Level - 1];
         MaxEnergy = Game.Configuration.LevelDependentStatsConfig.MaxEnergyFlow[Level - 1];
         MaxExperience = Game.Configuration.LevelDependentStatsConfig.MaxExperienceFlow[Level - 1];
     }
