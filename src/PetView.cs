@@ -92,8 +92,7 @@ public class PetView : MonoBehaviour
         {
             if ((param.evt == EZDragDropEvent.DragDrop))
             {
-                Pet pet = Pet;
-                if (pet.ValidateItem(itemView.Item))
+                if (Pet.ValidateItem(itemView.Item))
                 {
                     // Marked handled so the dragged object is not returned to its source.
                     param.dragObj.DropHandled = true;

@@ -63,9 +63,7 @@ public class PlayerPetController : MonoBehaviour
 
     public PetView CreatePlayerPetInstance(PlayerPet pet, Vector3 position, Quaternion rotation)
     {
-        PetView newPetView = PetLoader.InstantiatePlayerPetView(pet, position, rotation);
-
-        return newPetView;
+        return PetLoader.InstantiatePlayerPetView(pet, position, rotation);
     }
 
     public void OnEZDragDrop(EZDragDropParams param)

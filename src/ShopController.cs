@@ -241,8 +241,7 @@ public class ShopController : MonoBehaviour
 
     private void ShopStrategy_ItemBought(object sender, games.BattleForNiria.Client.Networking.ItemBoughtEventArgs e)
     {
-        string message = string.Empty;
-        message = string.Format(LocalizedData.GetString("Code.ShopController.ItemBought"), e.Item.Name, e.Item.Cost);
+        string message = string.Format(LocalizedData.GetString("Code.ShopController.ItemBought"), e.Item.Name, e.Item.Cost);
  
 		GoogleAnalyticsHelper.Instance.LogPage("Shop.Buy." + e.Item.Id);
         TextHint.ShowHint(message, this.textHintStartPosition.position, HintType.Message, Color.white, true);
