@@ -170,7 +170,7 @@ public class BattleStrategy : AuthorisedStrategy
         // or negative coordinates wrap silently instead of failing here.
         var swapInfoDTO =
             new BattleObjectsSwapDTO { X1 = (byte)first.x, Y1 = (byte)first.y, X2 = (byte)second.x, Y2 = (byte)second.y };
-        var collectParams = new Dictionary<byte, object> { { (byte)ParameterCode.FieldSwapInfo, swapInfoDTO } };
+        var collectParams = new Dictionary<byte, object> { { ParameterCode.FieldSwapInfo, swapInfoDTO } };
         this.SendCustomOperation(OperationCodes.CollectBattleObjects, collectParams);
     }
 
@@ -180,7 +180,7 @@ public class BattleStrategy : AuthorisedStrategy
         // skill-used event, where it is converted the other way.
         var contextDTO = TypesConverter.CreateSkillContextDTO(context);
 
-        var useSkillParams = new Dictionary<byte, object> { { (byte)ParameterCode.SkillId, skill.Id }, { (byte)ParameterCode.ContextData, contextDTO } };
+        var useSkillParams = new Dictionary<byte, object> { { ParameterCode.SkillId, skill.Id }, { ParameterCode.ContextData, contextDTO } };
         this.SendCustomOperation(OperationCodes.UseBattleSkill, useSkillParams);
     }
 
@@ -188,7 +188,7 @@ public class BattleStrategy : AuthorisedStrategy
     {
         // This overload sends a single parameter; the dictionary overload is used where a value
         // needs to sit beside others.
-        this.SendCustomOperation(OperationCodes.UseElixir, (byte)ParameterCode.ItemId, elixir.Id);
+        this.SendCustomOperation(OperationCodes.UseElixir, ParameterCode.ItemId, elixir.Id);
     }
 
     /// <summary>
@@ -196,7 +196,7 @@ public class BattleStrategy : AuthorisedStrategy
     /// </summary>
     public void InviteToBattle(string userId)
     {
-        var invitationParams = new Dictionary<byte, object> { { (byte)ParameterCode.UserName, userId } };
+        var invitationParams = new Dictionary<byte, object> { { ParameterCode.UserName, userId } };
         this.SendCustomOperation(OperationCodes.InviteToBattle, invitationParams);
     }
 
@@ -206,13 +206,13 @@ public class BattleStrategy : AuthorisedStrategy
     /// </summary>
     public void AcceptBattle()
     {
-        var answerParams = new Dictionary<byte, object> { { (byte)ParameterCode.Response, true } };
+        var answerParams = new Dictionary<byte, object> { { ParameterCode.Response, true } };
         this.SendCustomOperation(OperationCodes.AnswerInvitation, answerParams);
     }
 
     public void DeclineBattle()
     {
-        this.SendCustomOperation(OperationCodes.AnswerInvitation, (byte)ParameterCode.Response, false);
+        this.SendCustomOperation(OperationCodes.AnswerInvitation, ParameterCode.Response, false);
     }
 
     /// <summary>
@@ -222,14 +222,14 @@ public class BattleStrategy : AuthorisedStrategy
     {
         var battleParams = new Dictionary<byte, object>
                                {
-                                   { (byte)ParameterCode.FloorLevel, (byte)towerLevel }
+                                   { ParameterCode.FloorLevel, (byte)towerLevel }
                                };
         this.SendCustomOperation(OperationCodes.StartBattleWithMob, battleParams);
     }
 
     public void SendMessage(string message)
     {
-        this.SendCustomOperation(OperationCodes.BattleMessage, (byte)ParameterCode.String, message);
+        this.SendCustomOperation(OperationCodes.BattleMessage, ParameterCode.String, message);
     }
 
 
@@ -280,7 +280,7 @@ public class BattleStrategy : AuthorisedStrategy
         iPetLogger.Log(iPetLogger.LogTypes.Strategy, "Handling Get Top Fighters Response");
 
         object fighters;
-        if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.TopFighters, out fighters))
+        if (operationResponse.Parameters.TryGetValue(ParameterCode.TopFighters, out fighters))
         {
             var battleStatistics = (BattleStatisticsDTO)fighters;
 
@@ -406,7 +406,7 @@ public class BattleStrategy : AuthorisedStrategy
     {
         iPetLogger.Log(iPetLogger.LogTypes.Strategy, "Handling Battle Grid Generated Event");
 
-        const byte FieldKey = (byte)ParameterCode.Field;
+        const byte FieldKey = ParameterCode.Field;
 
         object field;
         if (eventData.Parameters.TryGetValue(FieldKey, out field))
@@ -449,7 +449,7 @@ public class BattleStrategy : AuthorisedStrategy
         string loserId;
         // Without a sender id this throws instead of raising an event, so a malformed win or
         // offline event propagates out of HandleEvent.
-        if (eventData.Parameters.TryGetValue((byte)ParameterCode.SenderId, out petId))
+        if (eventData.Parameters.TryGetValue(ParameterCode.SenderId, out petId))
         {
             loserId = (string)petId;
         }
@@ -462,7 +462,7 @@ public class BattleStrategy : AuthorisedStrategy
         object serverTimestampObject;
         // A missing timestamp becomes DateTime.MinValue rather than an error, so listeners must
         // treat that value as "not sent" and not as a real time.
-        var serverTimestamp = eventData.Parameters.TryGetValue((byte)ParameterCode.ServerTimestamp, out serverTimestampObject)
+        var serverTimestamp = eventData.Parameters.TryGetValue(ParameterCode.ServerTimestamp, out serverTimestampObject)
                                   ? (DateTime)(DateTimeDTO)serverTimestampObject
                                   : DateTime.MinValue;
 
@@ -470,7 +470,7 @@ public class BattleStrategy : AuthorisedStrategy
 
         // Get Experience, if any.
         object experienceObject;
-        if (eventData.Parameters.TryGetValue((byte)ParameterCode.Experience, out experienceObject))
+        if (eventData.Parameters.TryGetValue(ParameterCode.Experience, out experienceObject))
         {
             // Unboxing requires the exact stored type, so the server must send Experience as a
             // short or this cast throws InvalidCastException.
@@ -479,7 +479,7 @@ public class BattleStrategy : AuthorisedStrategy
 
         // Get Money, if any.
         object moneyObject;
-        if (eventData.Parameters.TryGetValue((byte)ParameterCode.Money, out moneyObject))
+        if (eventData.Parameters.TryGetValue(ParameterCode.Money, out moneyObject))
         {
             // The money parameter must arrive boxed as a short; unboxing it straight to int would
             // throw, so it is unboxed to short first and then widened into the second Money
@@ -490,7 +490,7 @@ public class BattleStrategy : AuthorisedStrategy
 
         // Get Item, if any.
         object itemObject;
-        if (eventData.Parameters.TryGetValue((byte)ParameterCode.InventoryAction, out itemObject))
+        if (eventData.Parameters.TryGetValue(ParameterCode.InventoryAction, out itemObject))
         {
             var itemDTO = (InventoryUpdateActionDTO)itemObject;
             eventArgs.Item = TypesConverter.InventoryActionToItem(itemDTO);
@@ -505,7 +505,7 @@ public class BattleStrategy : AuthorisedStrategy
 
         // Get Enemy Info.
         object petObject;
-        if (eventData.Parameters.TryGetValue((byte)ParameterCode.PetInfo, out petObject))
+        if (eventData.Parameters.TryGetValue(ParameterCode.PetInfo, out petObject))
         {
             var enemyPetDTO = (PetDTO)petObject;
             iPetLogger.Log(iPetLogger.LogTypes.Strategy, "Battle request received from {0}, waiting for confrimation", enemyPetDTO.Nickname);
@@ -526,9 +526,9 @@ public class BattleStrategy : AuthorisedStrategy
         object skillObject;
         // All three parameters must be present; if any is missing the event is dropped without a
         // log entry.
-        if (eventData.Parameters.TryGetValue((byte)ParameterCode.IsClientTurn, out isClientTurn) &&
-            eventData.Parameters.TryGetValue((byte)ParameterCode.SenderId, out senderId) &&
-            eventData.Parameters.TryGetValue((byte)ParameterCode.UseSkillInfo, out skillObject))
+        if (eventData.Parameters.TryGetValue(ParameterCode.IsClientTurn, out isClientTurn) &&
+            eventData.Parameters.TryGetValue(ParameterCode.SenderId, out senderId) &&
+            eventData.Parameters.TryGetValue(ParameterCode.UseSkillInfo, out skillObject))
         {
             var useSkillInfo = (UseBattleSkillDTO)skillObject;
             // The cast to ActiveSkill throws if the factory returns another skill type for this
@@ -554,9 +554,9 @@ public class BattleStrategy : AuthorisedStrategy
         object senderId;
         object itemObject;
         // Like the skill event, a missing parameter drops the event without logging.
-        if (eventData.Parameters.TryGetValue((byte)ParameterCode.IsClientTurn, out isClientTurn) &&
-            eventData.Parameters.TryGetValue((byte)ParameterCode.SenderId, out senderId) &&
-            eventData.Parameters.TryGetValue((byte)ParameterCode.UseItemInfo, out itemObject))
+        if (eventData.Parameters.TryGetValue(ParameterCode.IsClientTurn, out isClientTurn) &&
+            eventData.Parameters.TryGetValue(ParameterCode.SenderId, out senderId) &&
+            eventData.Parameters.TryGetValue(ParameterCode.UseItemInfo, out itemObject))
         {
             var useItemInfo = (UseBattleItemDTO)itemObject;
             // The cast throws if the id resolves to an item that is not an ElixirItem.
@@ -568,7 +568,7 @@ public class BattleStrategy : AuthorisedStrategy
             object serverTimestamp;
             // The timestamp is optional here; without it the args keep whatever ServerTimestamp
             // they were built with.
-            if (eventData.Parameters.TryGetValue((byte)ParameterCode.ServerTimestamp, out serverTimestamp))
+            if (eventData.Parameters.TryGetValue(ParameterCode.ServerTimestamp, out serverTimestamp))
             {
                 eventArgs.ServerTimestamp = (DateTime)((DateTimeDTO)serverTimestamp);
             }
@@ -586,8 +586,8 @@ public class BattleStrategy : AuthorisedStrategy
 
         // Both the turn flag and the battle state are required; without them the battle never
         // starts on this client, and only an error is logged.
-        if (eventData.Parameters.TryGetValue((byte)ParameterCode.IsClientTurn, out isClientTurn) &&
-            eventData.Parameters.TryGetValue((byte)ParameterCode.BattleState, out battleStateObject))
+        if (eventData.Parameters.TryGetValue(ParameterCode.IsClientTurn, out isClientTurn) &&
+            eventData.Parameters.TryGetValue(ParameterCode.BattleState, out battleStateObject))
         {
             var battleState = (BattleStateDTO)battleStateObject;
 
@@ -639,10 +639,10 @@ public class BattleStrategy : AuthorisedStrategy
         object isClientTurn;
         // The turn flag is checked first, then the swap info; each missing parameter gets its own
         // warning and no event is raised.
-        if (eventData.Parameters.TryGetValue((byte)ParameterCode.IsClientTurn, out isClientTurn))
+        if (eventData.Parameters.TryGetValue(ParameterCode.IsClientTurn, out isClientTurn))
         {
             object collectObjects;
-            if (eventData.Parameters.TryGetValue((byte)ParameterCode.CollectObjects, out collectObjects))
+            if (eventData.Parameters.TryGetValue(ParameterCode.CollectObjects, out collectObjects))
             {
                 var collectObjectsInfo = (CollectBattleObjectsDTO)collectObjects;
                 // The swap points are rebuilt from the byte coordinates the server echoes back,
@@ -670,10 +670,10 @@ public class BattleStrategy : AuthorisedStrategy
         iPetLogger.Log(iPetLogger.LogTypes.Strategy, "Handling Battle Turn Timeout Event");
 
         object isClientTurn;
-        if (eventData.Parameters.TryGetValue((byte)ParameterCode.IsClientTurn, out isClientTurn))
+        if (eventData.Parameters.TryGetValue(ParameterCode.IsClientTurn, out isClientTurn))
         {
             object fighterStats;
-            if (eventData.Parameters.TryGetValue((byte)ParameterCode.FighterStats, out fighterStats))
+            if (eventData.Parameters.TryGetValue(ParameterCode.FighterStats, out fighterStats))
             {
                 // The whole payload is a BattleStatsDTO, not a wrapper around one, so it is passed
                 // straight to InitBattleOperationArgs.
@@ -714,7 +714,7 @@ public class BattleStrategy : AuthorisedStrategy
     {
         iPetLogger.Log(iPetLogger.LogTypes.Strategy, "Handling Battle Message Event");
 
-        const byte StringKey = (byte)ParameterCode.String;
+        const byte StringKey = ParameterCode.String;
 
         object message;
         // A message event without the string parameter is ignored without logging.

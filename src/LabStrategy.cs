@@ -43,19 +43,19 @@ public class LabStrategy : AuthorisedStrategy
 
 		switch (operationHandlingData.OperationResponse.OperationCode)
 		{
-			case (byte)OperationCode.GetTopPlayers:
+			case OperationCode.GetTopPlayers:
 				{
 					HandleGetTopPlayersResponse(operationHandlingData.OperationResponse);
 					operationHandlingData.IsHandled = true;
 					break;
 				}
-			case (byte)OperationCode.SaveGameResults:
+			case OperationCode.SaveGameResults:
 				{
 					HandleSaveGameResultsResponse(operationHandlingData.OperationResponse);
 					operationHandlingData.IsHandled = true;
 					break;
 				}
-			case (byte)OperationCode.CraftItem:
+			case OperationCode.CraftItem:
 				{
 					HandleCraftItemResponse(operationHandlingData.OperationResponse);
 					operationHandlingData.IsHandled = true;
@@ -80,7 +80,7 @@ public class LabStrategy : AuthorisedStrategy
 			DateTime timestamp;
 
 			// The timestamp is required; without it the method throws, and no event is raised.
-			if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Timestamp, out timestampValue))
+			if (operationResponse.Parameters.TryGetValue(ParameterCode.Timestamp, out timestampValue))
 			{
 				timestamp = (DateTimeDTO)timestampValue;
 			}
@@ -94,7 +94,7 @@ public class LabStrategy : AuthorisedStrategy
 			object recipeValue;
 			// The source IDs are copied into a new list, so the recipe does not share the
 			// response's collection.
-			if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.CraftingRecipe, out recipeValue))
+			if (operationResponse.Parameters.TryGetValue(ParameterCode.CraftingRecipe, out recipeValue))
 			{
 				CraftingRecipeDTO dtoRecipe = (CraftingRecipeDTO)recipeValue;
 				Recipe recipe = new Recipe();
@@ -104,7 +104,7 @@ public class LabStrategy : AuthorisedStrategy
 			}
 
 			object item;
-			if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.InventoryUpdateAction, out item))
+			if (operationResponse.Parameters.TryGetValue(ParameterCode.InventoryUpdateAction, out item))
 			{
 				InventoryUpdateActionDTO inventoryUpdateAction = (InventoryUpdateActionDTO)item;
 				args.Item = TypesConverter.InventoryActionToItem(inventoryUpdateAction);
@@ -131,7 +131,7 @@ public class LabStrategy : AuthorisedStrategy
 			object timestampValue;
 			DateTime timestamp;
 
-			if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Timestamp, out timestampValue))
+			if (operationResponse.Parameters.TryGetValue(ParameterCode.Timestamp, out timestampValue))
 			{
 				timestamp = (DateTimeDTO)timestampValue;
 			}
@@ -143,14 +143,14 @@ public class LabStrategy : AuthorisedStrategy
 			LabMatch3EndedEventArgs args = new LabMatch3EndedEventArgs(timestamp);
 
 			object experience;
-			if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Experience, out experience))
+			if (operationResponse.Parameters.TryGetValue(ParameterCode.Experience, out experience))
 			{
 				// Numeric values come as short and are widened to int; a missing value stays 0.
 				args.Experience = (short)experience;
 			}
 
 			object cash;
-			if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.GameCash, out cash))
+			if (operationResponse.Parameters.TryGetValue(ParameterCode.GameCash, out cash))
 			{
 				// Game cash goes into the second Money argument, the first is 0. For example, cash
 				// 15 gives Money(0, 15).
@@ -159,13 +159,13 @@ public class LabStrategy : AuthorisedStrategy
 				args.Money = money;
 			}
 			object gameResult;
-			if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.GameResult, out gameResult))
+			if (operationResponse.Parameters.TryGetValue(ParameterCode.GameResult, out gameResult))
 			{
 				args.GameResults = (short)gameResult;
 			}
 
 			object item;
-			if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.InventoryUpdateAction, out item))
+			if (operationResponse.Parameters.TryGetValue(ParameterCode.InventoryUpdateAction, out item))
 			{
 				InventoryUpdateActionDTO inventoryUpdateAction = (InventoryUpdateActionDTO)item;
 				args.Item = TypesConverter.InventoryActionToItem(inventoryUpdateAction);
@@ -193,7 +193,7 @@ public class LabStrategy : AuthorisedStrategy
 
 		object value;
 
-		if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Result, out value))
+		if (operationResponse.Parameters.TryGetValue(ParameterCode.Result, out value))
 		{
 			LabGameStatisticsDTO dtoStat = (LabGameStatisticsDTO)value;
 
@@ -273,13 +273,13 @@ public class LabStrategy : AuthorisedStrategy
 	{
 		iPetLogger.Log(iPetLogger.LogTypes.Strategy, "Sending items {0} and {1} to crafting {2}", sourceIds[0], sourceIds[1], resultId);
 		var operation = new CraftingRecipeDTO() { SourceItemIds = sourceIds, ResultItemId = resultId };
-		server.SendCustomOperation((byte)OperationCode.CraftItem, (byte)ParameterCode.CraftingRecipe, operation);
+		server.SendCustomOperation(OperationCode.CraftItem, ParameterCode.CraftingRecipe, operation);
 	}
 
 	public void GetTopPlayers()
 	{
 		iPetLogger.Log(iPetLogger.LogTypes.Strategy, "Sending Get top players request");
-		server.SendCustomOperation((byte)OperationCode.GetTopPlayers);
+		server.SendCustomOperation(OperationCode.GetTopPlayers);
 	}
 
 	/// <summary>
@@ -291,7 +291,7 @@ public class LabStrategy : AuthorisedStrategy
 	{
 		iPetLogger.Log(iPetLogger.LogTypes.Strategy, "Sending {0} match3 minigame points", points);
 		// Points go over the wire as short; values above 32767 do not fit and wrap around.
-		server.SendCustomOperation((byte)OperationCode.SaveGameResults, (byte)ParameterCode.GameResult, (short)points);
+		server.SendCustomOperation(OperationCode.SaveGameResults, ParameterCode.GameResult, (short)points);
 		return true;
 	}
 }

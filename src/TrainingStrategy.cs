@@ -55,12 +55,12 @@ public class TrainingStrategy : AuthorisedStrategy
 
         switch (operationHandlingData.OperationResponse.OperationCode)
         {
-            case (byte)OperationCode.LearnSkill:
+            case OperationCode.LearnSkill:
                 HandleLearnSkill(operationHandlingData.OperationResponse);
                 operationHandlingData.IsHandled = true;
                 break;
 
-            case (byte)OperationCode.LevelUpSkill:
+            case OperationCode.LevelUpSkill:
                 HandleUpSkillLevel(operationHandlingData.OperationResponse);
                 operationHandlingData.IsHandled = true;
                 break;
@@ -157,7 +157,7 @@ public class TrainingStrategy : AuthorisedStrategy
         int realMoney;
         int virtualMoney;
 
-        if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Skill, out parameter))
+        if (operationResponse.Parameters.TryGetValue(ParameterCode.Skill, out parameter))
         {
             var skillDTO = (SkillDTO) parameter;
             skillId = skillDTO.Id;
@@ -168,7 +168,7 @@ public class TrainingStrategy : AuthorisedStrategy
             throw new InvalidOperationException("Can't get SkillDTO from LearnSkill(LevelUpSkill) response.");
         }
 
-        if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Timestamp, out parameter))
+        if (operationResponse.Parameters.TryGetValue(ParameterCode.Timestamp, out parameter))
         {
             serverTimestamp = (DateTimeDTO)parameter;
         }
@@ -177,7 +177,7 @@ public class TrainingStrategy : AuthorisedStrategy
             throw new InvalidOperationException("Can't get DateTimeDTO from LearnSkill(LevelUpSkill) response.");
         }
 
-        if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.VirtualMoney, out parameter))
+        if (operationResponse.Parameters.TryGetValue(ParameterCode.VirtualMoney, out parameter))
         {
             virtualMoney = (int)parameter;
         }
@@ -186,7 +186,7 @@ public class TrainingStrategy : AuthorisedStrategy
             throw new InvalidOperationException("Can't get VirtualMoney from LearnSkill(LevelUpSkill) response.");
         }
 
-        if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.RealMoney, out parameter))
+        if (operationResponse.Parameters.TryGetValue(ParameterCode.RealMoney, out parameter))
         {
             realMoney = (int)parameter;
         }
