@@ -484,7 +484,7 @@ public class BattleStrategy : AuthorisedStrategy
             // The money parameter must arrive boxed as a short; unboxing it straight to int would
             // throw, so it is unboxed to short first and then widened into the second Money
             // argument.
-            var money = new Money(0, (int)(short)moneyObject);
+            var money = new Money(0, (short)moneyObject);
             eventArgs.Money = money;
         }
 
@@ -570,7 +570,7 @@ public class BattleStrategy : AuthorisedStrategy
             // they were built with.
             if (eventData.Parameters.TryGetValue(ParameterCode.ServerTimestamp, out serverTimestamp))
             {
-                eventArgs.ServerTimestamp = (DateTime)((DateTimeDTO)serverTimestamp);
+                eventArgs.ServerTimestamp = (DateTimeDTO)serverTimestamp;
             }
 
             this.OnBattleItemUsed(eventArgs);

@@ -26,7 +26,7 @@ public class Timer : BaseGenericSingleton<Timer>
 				 int[] energyRecoverFlow = Game.Configuration.LevelDependentStatsConfig.EnergyRecoverFlow;
 				// The wait comes from the config array indexed by pet level, so level 1 reads
 				// element 0; the array needs one entry per reachable level.
-				yield return new WaitForSeconds((float)energyRecoverFlow[Game.MyPet.Level - 1]);
+				yield return new WaitForSeconds(energyRecoverFlow[Game.MyPet.Level - 1]);
 				if (EnergyUpdateTick != null)
 				            EnergyUpdateTick(this, new EventArgs());
 			}

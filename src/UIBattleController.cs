@@ -404,10 +404,10 @@ public class UIBattleController : MonoBehaviour
         enemyGreenManaLabel.Text = location.BattleInfo.EnemyMana[BattleManaTypes.Green].ToString();
 
         // Clamped so a health above the maximum still fills the bar to 100%.
-        myHealthBar.Value = Mathf.Clamp01((float)location.BattleInfo.ClientHealth / myMaxHealth);
+        myHealthBar.Value = Mathf.Clamp01(location.BattleInfo.ClientHealth / myMaxHealth);
         myHealthBar.Text = location.BattleInfo.ClientHealth + "/" + myMaxHealth;
 
-        enemyHealthBar.Value = Mathf.Clamp01((float)location.BattleInfo.EnemyHealth / enemyMaxHealth);
+        enemyHealthBar.Value = Mathf.Clamp01(location.BattleInfo.EnemyHealth / enemyMaxHealth);
         enemyHealthBar.Text = location.BattleInfo.EnemyHealth + "/" + enemyMaxHealth;
 
         myTurnSphere.controlIsEnabled = location.IsClientTurn;
