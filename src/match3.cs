@@ -10,7 +10,7 @@ using System.Linq;
 /// </summary>
 public class Match3
 {
-	const int LastNonBonusItemIndex = 5;
+	const int LastNonBonusItemIndex = (int)Match3ItemType.Skull;
 	public readonly bool fallDownMode;
 	public int gridWidth;
 	public int gridHeight;
