@@ -184,10 +184,10 @@ public class ArenaLobbyView : MonoBehaviour
             //уничтожить старый аватар
             Destroy(avatarInstance);
             //загрузить из папки Resources префаб аватара выбранного питомца
-            GameObject sandPuzzleResource = Resources.Load("Arena/PetsAvatar/" + prefabName) as GameObject;
-            if (sandPuzzleResource != null)
+            GameObject avatarResource = Resources.Load("Arena/PetsAvatar/" + prefabName) as GameObject;
+            if (avatarResource != null)
             {
-                avatarInstance = (GameObject)Instantiate(sandPuzzleResource);
+                avatarInstance = (GameObject)Instantiate(avatarResource);
             }
         }
 
