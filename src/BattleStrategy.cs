@@ -614,8 +614,7 @@ public class BattleStrategy : AuthorisedStrategy
                 ItemsMartix = TypesConverter.CreateMatch3Grid(battleState.Match3Grid, 6, 6)
             };
 
-            var isClientTurnCasted = (bool)isClientTurn;
-            var eventArgs = new BattleConfirmedEventArgs(battleInfo, isClientTurnCasted);
+            var eventArgs = new BattleConfirmedEventArgs(battleInfo, (bool)isClientTurn);
 
             this.OnBattleConfirmed(eventArgs);
         }

@@ -81,9 +81,7 @@ public class EnemyPetController : MonoBehaviour
 
     public PetView CreateEnemyPetInstance(EnemyPet pet, Vector3 position, Quaternion rotation)
     {
-        PetView newPetView = PetLoader.InstantiateEnemyPetView(pet, position, rotation);
-
-        return newPetView;
+        return PetLoader.InstantiateEnemyPetView(pet, position, rotation);
     }
 
     public PetView CreateEnemyPetInstance(EnemyPet pet, Transform pivot)

@@ -162,8 +162,7 @@ public class LabMatch3GridGenerator
 
 	private Point GetRandomGridPoint(int width, int height)
 	{
-		var randomPosition = new Point(UnityEngine.Random.Range(0, width), UnityEngine.Random.Range(0, height));
-		return randomPosition;
+		return new Point(UnityEngine.Random.Range(0, width), UnityEngine.Random.Range(0, height));
 	}
 
 	/// <summary>

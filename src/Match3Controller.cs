@@ -202,8 +202,7 @@ public class Match3Controller : IDisposable
     {
         if (EventQueue != null && EventQueue.Count > 0)
         {
-            var e = EventQueue.Dequeue();
-            return e;
+            return EventQueue.Dequeue();
         }
 
         return null;
