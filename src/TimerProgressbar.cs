@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Shows the Match3Timer fraction on the NGUI progress bar on the same GameObject. It subscribes
+/// Shows the Match3Timer fraction on the EZ GUI progress bar on the same GameObject. It subscribes
 /// only while enabled, so a disabled bar gets no ticks.
 /// </summary>
 public class TimerProgressbar : MonoBehaviour
