@@ -24,7 +24,7 @@ public class ChestItemStrategy : IDroppable
         }
 
         // Every way a drag can end removes the highlights from all room slots.
-        if (param.evt == EZDragDropEvent.CancelDone || param.evt == EZDragDropEvent.Cancel || param.evt == EZDragDropEvent.Dropped)
+        if (param.evt == EZDragDropEvent.CancelDone || param.evt == EZDragDropEvent.Cancelled || param.evt == EZDragDropEvent.Dropped)
         {
 			foreach (var view in RoomView.Instance.roomSlotViews)
 			{

@@ -56,7 +56,7 @@ public class ItemView : UIListItem
             DropStrategy.OnEZDragDrop(param, this);
         }
 
-        if (param.evt == EZDragDropEvent.Start)
+        if (param.evt == EZDragDropEvent.Begin)
         {
             // Clipping is turned off at drag start so the icon stays drawn when dragged outside
             // the scroll list's area.

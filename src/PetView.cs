@@ -90,7 +90,7 @@ public class PetView : MonoBehaviour
         // Only chest items dropped on the pet count, and only when the pet accepts them.
         if (itemView != null && itemView.Item != null && itemView.Item is ChestItem)
         {
-            if ((param.evt == EZDragDropEvent.DragDrop))
+            if ((param.evt == EZDragDropEvent.Dropped))
             {
                 if (Pet.ValidateItem(itemView.Item))
                 {

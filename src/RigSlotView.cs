@@ -28,7 +28,7 @@ public class RigSlotView : SlotView
     /// <param name="param"></param>
     public void OnEZDragDrop(EZDragDropParams param)
     {
-        if ( param.evt == EZDragDropEvent.Drop )
+        if ( param.evt == EZDragDropEvent.Dropped )
         {
             // The same time drives the move animation and, plus 0.1 s, the bag lock, so the lock
             // outlasts the animation.

@@ -114,7 +114,7 @@ public class RiggingItemStrategy : IDroppable
 
             // Puts the dragged item back into the slot saved on Begin, then unlocks slots and
             // recalculates effects.
-            case EZDragDropEvent.Cancel:
+            case EZDragDropEvent.Cancelled:
 
                 if (srcItem != null && lastSlot != null)
                 {

@@ -37,13 +37,7 @@ public enum EZDragDropEvent
     DragExit,
     Cancelled,
     CancelDone,
-    Dropped,
-
-    // Other names the project's EZ GUI has for the same events.
-    Start = Begin,
-    Cancel = Cancelled,
-    Drop = Dropped,
-    DragDrop = Dropped
+    Dropped
 }
 
 public struct EZDragDropParams
