@@ -256,12 +256,12 @@ public class UIBattleController : MonoBehaviour
         string message = string.Empty;
         if (e.PetId != Game.MyPet.Id)
         {
-            EnemyPetController.PlayRandomAnimation(AnimationPlayMode.Immediate, AnimationType.Idle);
+            EnemyPetController.PlayRandomAnimation(AnimationPlayMode.Stop, AnimationType.Idle);
             message = string.Format(LocalizedData.GetString("Code.UIBattleController.EnemyUsedBattleItem"), location.BattleInfo.EnemyPet.Name, e.ActiveSkill.Name);
         }
         else
         {
-            PlayerPetController.PlayRandomAnimation(AnimationPlayMode.Immediate, AnimationType.Idle);
+            PlayerPetController.PlayRandomAnimation(AnimationPlayMode.Stop, AnimationType.Idle);
             message = string.Format(LocalizedData.GetString("Code.UIBattleController.IveUsedBattleItem"), e.ActiveSkill.Name);
         }
 
@@ -288,12 +288,12 @@ public class UIBattleController : MonoBehaviour
         string message = string.Empty;
         if (e.PetId != Game.MyPet.Id)
         {
-            EnemyPetController.PlayRandomAnimation(AnimationPlayMode.Immediate, AnimationType.Idle);
+            EnemyPetController.PlayRandomAnimation(AnimationPlayMode.Stop, AnimationType.Idle);
             message = string.Format(LocalizedData.GetString("Code.UIBattleController.EnemyUsedBattleItem"), location.BattleInfo.EnemyPet.Name, e.Item.Name);
         }
         else
         {
-            PlayerPetController.PlayRandomAnimation(AnimationPlayMode.Immediate, AnimationType.Idle);
+            PlayerPetController.PlayRandomAnimation(AnimationPlayMode.Stop, AnimationType.Idle);
             message = string.Format(LocalizedData.GetString("Code.UIBattleController.IveUsedBattleItem"), e.Item.Name);
         }
 
@@ -422,19 +422,19 @@ public class UIBattleController : MonoBehaviour
     {
         if (myHealthDelta < 0)
         {
-            PlayerPetController.PlayRandomAnimation(AnimationPlayMode.Immediate, AnimationType.Idle); 
+            PlayerPetController.PlayRandomAnimation(AnimationPlayMode.Stop, AnimationType.Idle); 
             return;
         }
 
         if (myManaDelta[BattleManaTypes.Blue] > 0 || myManaDelta[BattleManaTypes.Green] > 0 || myManaDelta[BattleManaTypes.Red] > 0)
         {
-            PlayerPetController.PlayRandomAnimation(AnimationPlayMode.Immediate, AnimationType.Idle); 
+            PlayerPetController.PlayRandomAnimation(AnimationPlayMode.Stop, AnimationType.Idle); 
             return;
         }
 
         if (enemyHealthDelta < 0)
         {
-            PlayerPetController.PlayRandomAnimation(AnimationPlayMode.Immediate, AnimationType.Idle); 
+            PlayerPetController.PlayRandomAnimation(AnimationPlayMode.Stop, AnimationType.Idle); 
             return;
         }
     }
@@ -443,19 +443,19 @@ public class UIBattleController : MonoBehaviour
     {
         if (enemyHealthDelta < 0)
         {
-            EnemyPetController.PlayRandomAnimation(AnimationPlayMode.Immediate, AnimationType.Idle); 
+            EnemyPetController.PlayRandomAnimation(AnimationPlayMode.Stop, AnimationType.Idle); 
             return;
         }
 
         if (enemyManaDelta[BattleManaTypes.Blue] > 0 || enemyManaDelta[BattleManaTypes.Green] > 0 || enemyManaDelta[BattleManaTypes.Red] > 0)
         {
-            EnemyPetController.PlayRandomAnimation(AnimationPlayMode.Immediate, AnimationType.Idle); 
+            EnemyPetController.PlayRandomAnimation(AnimationPlayMode.Stop, AnimationType.Idle); 
             return;
         }
 
         if (myHealthDelta < 0)
         {
-            EnemyPetController.PlayRandomAnimation(AnimationPlayMode.Immediate, AnimationType.Idle); 
+            EnemyPetController.PlayRandomAnimation(AnimationPlayMode.Stop, AnimationType.Idle); 
             return;
         }
     }

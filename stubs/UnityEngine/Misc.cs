@@ -421,13 +421,11 @@ namespace UnityEngine
         DontRequireReceiver = 1
     }
 
-    // Immediate is not in Unity's enum; the project uses it (a slip for Stop), so it is a value of its own here.
     public enum AnimationPlayMode
     {
         Stop = 0,
         Queue = 1,
-        Mix = 2,
-        Immediate = 3
+        Mix = 2
     }
 
     public enum RuntimePlatform
