@@ -157,7 +157,7 @@ public class PhotonServer : BaseGenericSingleton<PhotonServer>, IPhotonPeerListe
 		               operationCode, dataContractsCode, requestDto.GetType(), encrypt);
 
 		// Sent reliable on channel 0, with the DTO keyed by its data contract code.
-		Peer.OpCustom(operationCode, new Dictionary<byte, object>() { { dataContractsCode, requestDto } }, true, (byte)0, encrypt);
+		Peer.OpCustom(operationCode, new Dictionary<byte, object>() { { dataContractsCode, requestDto } }, true, 0, encrypt);
 	}
 
 	public void SendCustomOperation(byte operationCode, byte dataContractsCode, object requestDto)
@@ -180,7 +180,7 @@ public class PhotonServer : BaseGenericSingleton<PhotonServer>, IPhotonPeerListe
 		iPetLogger.Log(iPetLogger.LogTypes.PhotonServer, 
 		               "Sending custom opperation request. OperationCode: '{0}'.", operationCode);
 		
-		Peer.OpCustom(operationCode, requests, true, (byte)0, encrypt);
+		Peer.OpCustom(operationCode, requests, true, 0, encrypt);
 	}
 	
 	public void SendCustomOperation(byte operationCode, Dictionary<byte, object> requests)
