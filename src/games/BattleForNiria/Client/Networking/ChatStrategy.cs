@@ -27,28 +27,28 @@ namespace games.BattleForNiria.Client.Networking
 			base.HandleEvent (eventHandlingData);
 			switch (eventHandlingData.EventData.Code)
 			{
-				case (byte)EventCodes.EnterToChat :
+				case EventCodes.EnterToChat :
 				{
 					HandleEnterToChatEvent(eventHandlingData.EventData);
 					eventHandlingData.IsHandled = true;
 					break;
 				}
 				
-				case (byte)EventCodes.PetJoinChat :
+				case EventCodes.PetJoinChat :
 				{
 					HandlePetJoinChatEvent(eventHandlingData.EventData);
 					eventHandlingData.IsHandled = true;
 					break;
 				}
 				
-				case (byte)EventCodes.PetLeaveChat :
+				case EventCodes.PetLeaveChat :
 				{
 					HandlePetLeaveChatEvent(eventHandlingData.EventData);
 					eventHandlingData.IsHandled = true;
 					break;
 				}
 				
-				case (byte)EventCodes.ChatMessage :
+				case EventCodes.ChatMessage :
 				{
 					HandleChatMessageEvent(eventHandlingData.EventData);
 					eventHandlingData.IsHandled = true;
@@ -62,7 +62,7 @@ namespace games.BattleForNiria.Client.Networking
 			// An empty message is rejected here, before any operation is sent.
 			AssertUtils.NotEmpty(message, "message");
 			SendCustomOperation(
-				(byte)OperationCode.SendChatMessage, 
+				OperationCode.SendChatMessage, 
 				(byte)CommonDataCodes.Text, 
 				message);
 		}
@@ -72,7 +72,7 @@ namespace games.BattleForNiria.Client.Networking
 			// The locale is sent as given, with no check, so a null or empty value still reaches
 			// the server.
 			SendCustomOperation(
-				(byte)OperationCode.JoinChat,
+				OperationCode.JoinChat,
 				(byte)CommonDataCodes.Locale,
 				locale);
 		}

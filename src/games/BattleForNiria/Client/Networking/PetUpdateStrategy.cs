@@ -47,7 +47,7 @@ namespace games.BattleForNiria.Client.Networking
                 RigItems = FormRigItemDTOList(rigging.ItemsInSlots)
             };
 
-            SendCustomOperation((byte)PetUpdateOperationsEnum.UpdateRigging, (byte)ParameterCode.RiggingUpdate, updateDTO);
+            SendCustomOperation((byte)PetUpdateOperationsEnum.UpdateRigging, ParameterCode.RiggingUpdate, updateDTO);
         }
 
         /// <summary>
@@ -58,9 +58,9 @@ namespace games.BattleForNiria.Client.Networking
         {
             Dictionary<byte, object> parameters = new Dictionary<byte, object>()
             {
-                {(byte)ParameterCode.ItemId,itemId },
-                {(byte)ParameterCode.RoomIndex,(byte)roomIndex },
-                {(byte)ParameterCode.SlotIndex,(byte)slotIndex }
+                {ParameterCode.ItemId,itemId },
+                {ParameterCode.RoomIndex,(byte)roomIndex },
+                {ParameterCode.SlotIndex,(byte)slotIndex }
             };
             SendCustomOperation((byte)PetUpdateOperationsEnum.MountChestItem, parameters);
         }
@@ -69,16 +69,16 @@ namespace games.BattleForNiria.Client.Networking
         {
             Dictionary<byte, object> parameters = new Dictionary<byte, object>()
             {
-                {(byte)ParameterCode.ItemId,itemId },
-                {(byte)ParameterCode.RoomIndex,(byte)roomIndex },
-                {(byte)ParameterCode.SlotIndex,(byte)slotIndex }
+                {ParameterCode.ItemId,itemId },
+                {ParameterCode.RoomIndex,(byte)roomIndex },
+                {ParameterCode.SlotIndex,(byte)slotIndex }
             };
             SendCustomOperation((byte)PetUpdateOperationsEnum.UnmountChestItem, parameters);        
         }
 
         public void UseChestItem(string itemId)
         {
-            SendCustomOperation((byte)PetUpdateOperationsEnum.UseChestItem, (byte)ParameterCode.ItemId, itemId);
+            SendCustomOperation((byte)PetUpdateOperationsEnum.UseChestItem, ParameterCode.ItemId, itemId);
         }
 
         public void BuyMedal(string medalId)
@@ -102,21 +102,21 @@ namespace games.BattleForNiria.Client.Networking
 
         public void StartQuest(string questID)
         {
-            SendCustomOperation((byte)PetUpdateOperationsEnum.StartQuest, (byte)ParameterCode.Quest, questID);
+            SendCustomOperation((byte)PetUpdateOperationsEnum.StartQuest, ParameterCode.Quest, questID);
         }
 
         public void UpdateUserProfile(string username, string password, string mail)
         {
             Dictionary<byte, object> parameters = new Dictionary<byte, object>()
             {
-                {(byte)ParameterCode.Username, username},
-                {(byte)ParameterCode.Password, password},
+                {ParameterCode.Username, username},
+                {ParameterCode.Password, password},
             };
             // Mail is sent only when it is non-empty, so an empty string leaves the stored mail
             // untouched. Username and password are always sent, even when null.
             if(!string.IsNullOrEmpty(mail))
             {
-                parameters.Add((byte)ParameterCode.Mail, mail);
+                parameters.Add(ParameterCode.Mail, mail);
             }
 
             SendCustomOperation((byte)PetUpdateOperationsEnum.UpdateProfile, parameters);
@@ -125,7 +125,7 @@ namespace games.BattleForNiria.Client.Networking
         public void LinkFacebookAccount(string atoken)
         {
             SendCustomOperation((byte)PetUpdateOperationsEnum.AttachFacebookAccount, 
-                    (byte)ParameterCode.AccessToken, atoken);
+                    ParameterCode.AccessToken, atoken);
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace games.BattleForNiria.Client.Networking
             {
                 case ErrorReturnCode.OK:
                     object fbid;
-                    if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.FacebookID, out fbid))
+                    if (operationResponse.Parameters.TryGetValue(ParameterCode.FacebookID, out fbid))
                     {
                         // An unboxing cast: FacebookID must arrive boxed as a long exactly, or the
                         // cast throws.
@@ -275,8 +275,8 @@ namespace games.BattleForNiria.Client.Networking
                 case ErrorReturnCode.InvalidData:
                     object timestamp;
                     object pet;
-                    if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Timestamp, out timestamp) &&
-                        operationResponse.Parameters.TryGetValue((byte)ParameterCode.Pet, out pet))
+                    if (operationResponse.Parameters.TryGetValue(ParameterCode.Timestamp, out timestamp) &&
+                        operationResponse.Parameters.TryGetValue(ParameterCode.Pet, out pet))
                     {
                         DateTimeDTO timestampVal = (DateTimeDTO)timestamp;
                         PlayerPet playerPet = TypesConverter.PetDtoToPlayerPet((PetDTO)pet);
@@ -300,7 +300,7 @@ namespace games.BattleForNiria.Client.Networking
                     object mail;
                     // Mail is optional both in the request and in the reply, so it is applied even
                     // when the rest of the data is missing.
-                    if(operationResponse.Parameters.TryGetValue((byte)ParameterCode.Mail, out mail))
+                    if(operationResponse.Parameters.TryGetValue(ParameterCode.Mail, out mail))
                     {
                         Game.UserInfo.EMail = mail as string;
                     }
@@ -309,9 +309,9 @@ namespace games.BattleForNiria.Client.Networking
 
                     // The profile is saved and success is signalled only when username, password
                     // and timestamp all arrive. The pet is renamed to match the username.
-                    if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Username, out username) && 
-                        operationResponse.Parameters.TryGetValue((byte)ParameterCode.Password, out password) &&                        
-                        operationResponse.Parameters.TryGetValue((byte)ParameterCode.Timestamp, out ts))
+                    if (operationResponse.Parameters.TryGetValue(ParameterCode.Username, out username) && 
+                        operationResponse.Parameters.TryGetValue(ParameterCode.Password, out password) &&                        
+                        operationResponse.Parameters.TryGetValue(ParameterCode.Timestamp, out ts))
                     {
                         Game.UserInfo.Username = username as string;
                         Game.UserInfo.Password = password as string;
@@ -350,8 +350,8 @@ namespace games.BattleForNiria.Client.Networking
                 case ErrorReturnCode.InvalidData:
                     object timestamp;
                     object pet;
-                    if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Timestamp, out timestamp) &&
-                        operationResponse.Parameters.TryGetValue((byte)ParameterCode.Pet, out pet))
+                    if (operationResponse.Parameters.TryGetValue(ParameterCode.Timestamp, out timestamp) &&
+                        operationResponse.Parameters.TryGetValue(ParameterCode.Pet, out pet))
                     {
                         DateTimeDTO timestampVal = (DateTimeDTO)timestamp;
                         PlayerPet playerPet = TypesConverter.PetDtoToPlayerPet((PetDTO)pet);
@@ -414,8 +414,8 @@ namespace games.BattleForNiria.Client.Networking
                 case ErrorReturnCode.InconsistentUpdate:
                     object timestamp;
                     object pet;
-                    if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Timestamp, out timestamp) &&
-                        operationResponse.Parameters.TryGetValue((byte)ParameterCode.Pet, out pet))
+                    if (operationResponse.Parameters.TryGetValue(ParameterCode.Timestamp, out timestamp) &&
+                        operationResponse.Parameters.TryGetValue(ParameterCode.Pet, out pet))
                     {
                         DateTimeDTO timestampVal = (DateTimeDTO)timestamp;
                         PlayerPet playerPet = TypesConverter.PetDtoToPlayerPet((PetDTO)pet);
@@ -444,8 +444,8 @@ namespace games.BattleForNiria.Client.Networking
                 case ErrorReturnCode.InvalidData:
                     object timestamp;
                     object pet;
-                    if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Timestamp, out timestamp) &&
-                        operationResponse.Parameters.TryGetValue((byte)ParameterCode.Pet, out pet))
+                    if (operationResponse.Parameters.TryGetValue(ParameterCode.Timestamp, out timestamp) &&
+                        operationResponse.Parameters.TryGetValue(ParameterCode.Pet, out pet))
                     {
                         DateTimeDTO timestampVal = (DateTimeDTO)timestamp;
                         PlayerPet playerPet = TypesConverter.PetDtoToPlayerPet((PetDTO)pet);
@@ -463,7 +463,7 @@ namespace games.BattleForNiria.Client.Networking
             iPetLogger.Log(iPetLogger.LogTypes.Strategy, "Handling Timestamp Response");
 
             object timestamp;
-            if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Timestamp, out timestamp))
+            if (operationResponse.Parameters.TryGetValue(ParameterCode.Timestamp, out timestamp))
             {
                 // The server value is marked as UTC so later comparisons with local clock values
                 // do not shift it by the device's time zone offset.
@@ -487,8 +487,8 @@ namespace games.BattleForNiria.Client.Networking
                     // The indexer throws KeyNotFoundException when Timestamp or Quest is absent. A
                     // Timestamp that is not a DateTimeDTO becomes null here and then fails in the
                     // cast below.
-                    DateTimeDTO timestamp = operationResponse.Parameters[(byte)ParameterCode.Timestamp] as DateTimeDTO;
-                    string questId = operationResponse.Parameters[(byte)ParameterCode.Quest] as string;
+                    DateTimeDTO timestamp = operationResponse.Parameters[ParameterCode.Timestamp] as DateTimeDTO;
+                    string questId = operationResponse.Parameters[ParameterCode.Quest] as string;
                     DateTime questStartTimestamp = DateTime.SpecifyKind((DateTime)timestamp, DateTimeKind.Utc);
                     OnQuestStarted(new QuestStartedEventArgs(questId, questStartTimestamp));
                     break;
@@ -502,8 +502,8 @@ namespace games.BattleForNiria.Client.Networking
         {
             // Both parameters are read with the indexer and "as". A missing key throws, and a
             // value of the wrong type leaves progress null, which fails on ContextData.
-            ActionProgressDTO progress = eventData.Parameters[(byte)ParameterCode.ActionProgress] as ActionProgressDTO;
-            DateTime timestamp = (DateTime)(eventData.Parameters[(byte)ParameterCode.Timestamp] as DateTimeDTO);
+            ActionProgressDTO progress = eventData.Parameters[ParameterCode.ActionProgress] as ActionProgressDTO;
+            DateTime timestamp = (DateTime)(eventData.Parameters[ParameterCode.Timestamp] as DateTimeDTO);
             Dictionary<byte, object> data = new Dictionary<byte, object>();
             // The entries are copied into a fresh dictionary, so subscribers never hold the DTO's
             // internal data. A duplicate key would throw from Add.
@@ -517,11 +517,11 @@ namespace games.BattleForNiria.Client.Networking
 
         private void HandleQuestCompletedEvent(EventData eventData)
         {
-            string questId = eventData.Parameters[(byte)ParameterCode.Quest] as string;
-            DateTime timestamp = (DateTime)(eventData.Parameters[(byte)ParameterCode.Timestamp] as DateTimeDTO);
+            string questId = eventData.Parameters[ParameterCode.Quest] as string;
+            DateTime timestamp = (DateTime)(eventData.Parameters[ParameterCode.Timestamp] as DateTimeDTO);
             // A missing QuestReward leaves reward null, and the next line throws. ChestItems and
             // RigItems may each be null; that only skips the matching list.
-            QuestRewardDTO reward = eventData.Parameters[(byte)ParameterCode.QuestReward] as QuestRewardDTO;
+            QuestRewardDTO reward = eventData.Parameters[ParameterCode.QuestReward] as QuestRewardDTO;
             QuestAward award = new QuestAward();
             award.Experience = reward.Experience;
             award.RealMoney = reward.RealMoney;
@@ -562,12 +562,12 @@ namespace games.BattleForNiria.Client.Networking
         private HouseUpdatedEventArgs CreateHouseUpdatedEventArgs(OperationResponse operationResponse)
         {
             object timestamp;
-            if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Timestamp, out timestamp))
+            if (operationResponse.Parameters.TryGetValue(ParameterCode.Timestamp, out timestamp))
             {
                 HouseUpdatedEventArgs args = new HouseUpdatedEventArgs((DateTime)(DateTimeDTO)timestamp);
 
                 object itemId;
-                if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.ItemId, out itemId))
+                if (operationResponse.Parameters.TryGetValue(ParameterCode.ItemId, out itemId))
                 {
                     Item item = ItemsFactory.GetItemByID((string)itemId);
                     args.Item = item;
@@ -578,7 +578,7 @@ namespace games.BattleForNiria.Client.Networking
                 }
 
                 object roomIndex;
-                if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.RoomIndex, out roomIndex))
+                if (operationResponse.Parameters.TryGetValue(ParameterCode.RoomIndex, out roomIndex))
                 {
                     args.RoomIndex = (byte)roomIndex;
                 }
@@ -588,7 +588,7 @@ namespace games.BattleForNiria.Client.Networking
                 }
 
                 object slotIndex;
-                if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.SlotIndex, out slotIndex))
+                if (operationResponse.Parameters.TryGetValue(ParameterCode.SlotIndex, out slotIndex))
                 {
                     args.SlotIndex = (byte)slotIndex;
                 }
@@ -607,10 +607,10 @@ namespace games.BattleForNiria.Client.Networking
         private ItemReceivedEventArgs CreateItemReceivedEventArgs(OperationResponse operationResponse)
         {
             object timestamp;
-            if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Timestamp, out timestamp))
+            if (operationResponse.Parameters.TryGetValue(ParameterCode.Timestamp, out timestamp))
             {
                 object itemId;
-                if (operationResponse.Parameters.TryGetValue((byte) ParameterCode.ItemId, out itemId))
+                if (operationResponse.Parameters.TryGetValue(ParameterCode.ItemId, out itemId))
                 {
                     // The cast throws InvalidCastException if the factory returns an item that is
                     // not a ChestItem.

@@ -21,7 +21,7 @@ namespace games.BattleForNiria.Client.Networking
         public void CreatePet(string genom)
         {
             iPetLogger.Log(iPetLogger.LogTypes.Strategy, "Sending creating pet request.  Genom: " + genom);
-            server.SendCustomOperation((byte)ProfileSetupOperationsEnum.CreatePet, (byte)ParameterCode.Genome, genom);
+            server.SendCustomOperation((byte)ProfileSetupOperationsEnum.CreatePet, ParameterCode.Genome, genom);
         }
 
         public override void HandleOperationResponse(OperationHandlingData operationHandlingData)
@@ -42,12 +42,12 @@ namespace games.BattleForNiria.Client.Networking
         {
             iPetLogger.Log(iPetLogger.LogTypes.Strategy, "Handling Pet Created Response");
             object pet;
-            if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Pet, out pet) && pet != null)
+            if (operationResponse.Parameters.TryGetValue(ParameterCode.Pet, out pet) && pet != null)
             {
                 PetDTO petDto = (PetDTO)pet;
                 PlayerPet playerPet = TypesConverter.PetDtoToPlayerPet(petDto);
                 object timestamp;
-                if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Timestamp, out timestamp))
+                if (operationResponse.Parameters.TryGetValue(ParameterCode.Timestamp, out timestamp))
                 {
                     DateTimeDTO timestampVal = (DateTimeDTO) timestamp;
                 

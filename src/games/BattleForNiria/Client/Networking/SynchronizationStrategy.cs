@@ -46,7 +46,7 @@ namespace games.BattleForNiria.Client.Networking
             base.HandleOperationResponse(operationHandlingData);
             switch (operationHandlingData.OperationResponse.OperationCode)
             {
-                case (byte)OperationCode.GetPet:
+                case OperationCode.GetPet:
                     HandleGetPetResponse(operationHandlingData.OperationResponse);
                     operationHandlingData.IsHandled = true;
                     break;
@@ -73,13 +73,13 @@ namespace games.BattleForNiria.Client.Networking
                         PlayerPet playerPet;
                         DateTime serverTimestamp;
 
-                        if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Pet, out param) && param != null)
+                        if (operationResponse.Parameters.TryGetValue(ParameterCode.Pet, out param) && param != null)
                         {
                             retrivedPet = ((PetDTO)param);
                             playerPet = TypesConverter.PetDtoToPlayerPet(retrivedPet);
                             // If the timestamp is missing, no event is raised and nothing is
                             // logged, although the pet was parsed.
-                            if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Timestamp, out param))
+                            if (operationResponse.Parameters.TryGetValue(ParameterCode.Timestamp, out param))
                             {
                                 // The server time is marked as UTC so it can be compared with
                                 // DateTime.UtcNow.
@@ -157,7 +157,7 @@ namespace games.BattleForNiria.Client.Networking
             object param;
             DateTime serverTimestamp;
 
-            if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Timestamp, out param))
+            if (operationResponse.Parameters.TryGetValue(ParameterCode.Timestamp, out param))
             {
                 serverTimestamp = DateTime.SpecifyKind((DateTimeDTO)param, DateTimeKind.Utc);
                 OnPetUploadedToServer(new PetUploadedEventArgs(serverTimestamp));

@@ -33,7 +33,7 @@ namespace games.BattleForNiria.Client.Networking
             base.HandleOperationResponse(operationHandlingData);
             switch (operationHandlingData.OperationResponse.OperationCode)
             {
-                case (byte)OperationCode.SyncClientConfigs:
+                case OperationCode.SyncClientConfigs:
                     HandleSyncClientConfigsResponse(operationHandlingData.OperationResponse);
                     operationHandlingData.IsHandled = true;
                     break;
@@ -50,10 +50,10 @@ namespace games.BattleForNiria.Client.Networking
             AssertUtils.NotEmpty(locale, "locale");
             // The trailing false is passed to the server's SendCustomOperation; this strategy runs
             // before authorisation.
-            server.SendCustomOperation((byte)OperationCode.SyncClientConfigs, new Dictionary<byte, object>
+            server.SendCustomOperation(OperationCode.SyncClientConfigs, new Dictionary<byte, object>
             {
-                { (byte)ParameterCode.ClientVersion, Game.ClientVersion }, 
-                { (byte)ParameterCode.Locale, locale } 
+                { ParameterCode.ClientVersion, Game.ClientVersion }, 
+                { ParameterCode.Locale, locale } 
             }, false);
         }
 
@@ -65,11 +65,11 @@ namespace games.BattleForNiria.Client.Networking
         {
             AssertUtils.NotEmpty(configsVersion, "configsVersion");
             AssertUtils.NotEmpty(locale, "locale");
-            server.SendCustomOperation((byte)OperationCode.SyncClientConfigs, new Dictionary<byte, object>
+            server.SendCustomOperation(OperationCode.SyncClientConfigs, new Dictionary<byte, object>
             {
-                { (byte)ParameterCode.ClientVersion, Game.ClientVersion },
-                { (byte)ParameterCode.Version, configsVersion },     
-                { (byte)ParameterCode.Locale, locale } 
+                { ParameterCode.ClientVersion, Game.ClientVersion },
+                { ParameterCode.Version, configsVersion },     
+                { ParameterCode.Locale, locale } 
             }, false);
         }
 
@@ -110,7 +110,7 @@ namespace games.BattleForNiria.Client.Networking
             {
                 object parameter;
 
-                if (operationResponse.Parameters.TryGetValue((byte)ParameterCode.Configurations, out parameter))
+                if (operationResponse.Parameters.TryGetValue(ParameterCode.Configurations, out parameter))
                 {
                     var configs = (ClientConfigsDTO)parameter;
 
