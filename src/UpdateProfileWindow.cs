@@ -68,7 +68,7 @@ public class UpdateProfileWindow : MonoBehaviour
         if (!Regex.IsMatch(nickname.Text, @"^[_a-zA-Z0-9а-яА-Я ]{3,20}$")
             || Regex.IsMatch(nickname.Text, @"^[Gg]uest[0-9]{0,}$"))
         {
-            ShowError((string) LocalizedData.GetString("Code.UIStartController.IncorrectLogin"));
+            ShowError(LocalizedData.GetString("Code.UIStartController.IncorrectLogin"));
             return;
         }
 
@@ -76,7 +76,7 @@ public class UpdateProfileWindow : MonoBehaviour
         // are allowed.
         if (!Regex.IsMatch(password.Text, @"^.{3,}$"))
         {
-            ShowError((string) LocalizedData.GetString("Code.UIStartController.Password3Letters"));
+            ShowError(LocalizedData.GetString("Code.UIStartController.Password3Letters"));
             return;
         }
         // The text is lowercased before the check because the e-mail pattern accepts only
@@ -84,14 +84,14 @@ public class UpdateProfileWindow : MonoBehaviour
         mail.text = mail.text.ToLower();
         if (!string.IsNullOrEmpty(mail.Text) && !Regex.IsMatch(mail.Text, @"^_*([a-z0-9]+(\.|_*)?)+@([a-z][a-z0-9\-]+(\.|\-*\.))+[a-z]{2,6}$"))
         {
-            ShowError((string)LocalizedData.GetString("Code.UIStartController.IncorrectEmail"));
+            ShowError(LocalizedData.GetString("Code.UIStartController.IncorrectEmail"));
             return;
         }
         ShowInfo();
 
         // The screen stays locked until one of the three reply handlers unlocks it. A reply other
         // than these three leaves it locked.
-        ScreenLocker.Lock((string)LocalizedData.GetString("Code.UIStartController.Auth"));
+        ScreenLocker.Lock(LocalizedData.GetString("Code.UIStartController.Auth"));
 
         BaseGenericSingleton<PhotonServer>.Instance
             .GetStrategy<PetUpdateStrategy>().UpdateUserProfile(nickname.Text, password.Text, mail.Text);
@@ -118,12 +118,12 @@ public class UpdateProfileWindow : MonoBehaviour
     private void PetUpdateStrategy_UpdateProfileEmailExist(object sender, EventArgs e)
     {
         ScreenLocker.Unlock();
-        ShowError((string)LocalizedData.GetString("Code.UpdateProfile.EmailExist"));
+        ShowError(LocalizedData.GetString("Code.UpdateProfile.EmailExist"));
     }
     private void PetUpdateStrategy_UpdateProfileUsernameExist(object sender, EventArgs e)
     {
         ScreenLocker.Unlock();
-        ShowError((string)LocalizedData.GetString("Code.UpdateProfile.UsernameExist"));
+        ShowError(LocalizedData.GetString("Code.UpdateProfile.UsernameExist"));
     }
     /// <summary>
     /// On success the window destroys itself, so OnDisable removes all three subscriptions.
@@ -131,7 +131,7 @@ public class UpdateProfileWindow : MonoBehaviour
     private void PetUpdateStrategy_UpdateProfileSuccess(object sender, EventArgs e)
     {
         ScreenLocker.Unlock();
-        MessageBoxInfo mb = new MessageBoxInfo((string)LocalizedData.GetString("Code.UpdateProfile.Done"), false, null);
+        MessageBoxInfo mb = new MessageBoxInfo(LocalizedData.GetString("Code.UpdateProfile.Done"), false, null);
         MessageBox.Show(mb, false);
         Destroy(gameObject);
     }
