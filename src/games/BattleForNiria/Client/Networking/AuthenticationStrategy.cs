@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using games.BattleForNiria.Client.Networking;
 using ExitGames.Client.Photon;
+using Games.BattleForNiria.Common;
 using Games.BattleForNiria.Common.DataContracts;
 
 namespace games.BattleForNiria.Client.Networking
@@ -115,7 +116,7 @@ namespace games.BattleForNiria.Client.Networking
         public void CheckNicknameUnique(string name)
         {
             iPetLogger.Log(iPetLogger.LogTypes.Strategy, "Checking nickname uniquness: " + name);
-            server.SendCustomOperation((byte)252, new Dictionary<byte, object> { { (byte)245, Game.ClientVersion }, { (byte)192, name } }, true);
+            server.SendCustomOperation(252, new Dictionary<byte, object> { { (byte)CommonDataCodes.ClientVersion, Game.ClientVersion }, { (byte)CommonDataCodes.Nickname, name } }, true);
         }
 
         public void ReLogin()
@@ -135,26 +136,26 @@ namespace games.BattleForNiria.Client.Networking
         {
             iPetLogger.Log(iPetLogger.LogTypes.Strategy, "Sending registration request. RegistrationMode {0}.", registrationRequestDto.RegistrationMode);
             lastRegistrationRequestDTO = registrationRequestDto;
-            server.SendCustomOperation((byte)254, new Dictionary<byte, object> { { (byte)245, Game.ClientVersion }, { (byte)0, registrationRequestDto } }, true);
+            server.SendCustomOperation(254, new Dictionary<byte, object> { { (byte)CommonDataCodes.ClientVersion, Game.ClientVersion }, { (byte)CommonDataCodes.RegistrationRequest, registrationRequestDto } }, true);
         }
 
         private void SendLoginRequest(LoginRequestDTO loginRequestDTO)
         {
             iPetLogger.Log(iPetLogger.LogTypes.Strategy, "Sending login request. LoginMode '{0}'.", loginRequestDTO.LoginMode);
             lastLoginRequestDTO = loginRequestDTO;
-            server.SendCustomOperation((byte)255, new Dictionary<byte, object> { { (byte)245, Game.ClientVersion }, { (byte)1, loginRequestDTO } }, true);
+            server.SendCustomOperation(255, new Dictionary<byte, object> { { (byte)CommonDataCodes.ClientVersion, Game.ClientVersion }, { (byte)CommonDataCodes.LoginRequest, loginRequestDTO } }, true);
         }
 
         private void HandleRegistrationResponse(OperationResponse operationResponse)
         {
             switch (operationResponse.ReturnCode)
             {
-                case 0:
+                case (short)OperationReturnCode.Ok:
                     iPetLogger.Log(iPetLogger.LogTypes.Strategy, "Registration successful.");
                     if (lastRegistrationRequestDTO.RegistrationMode == RegistrationMode.Application)
                     {
                         object userSerial;
-                        if (operationResponse.Parameters.TryGetValue((byte)2, out userSerial))
+                        if (operationResponse.Parameters.TryGetValue((byte)CommonDataCodes.User, out userSerial))
                         {
                             UserDTO user = (UserDTO)userSerial;
                             Game.UserInfo = new UserInfo { Username = user.Username, Password = user.Password, ID = user.Id };
@@ -186,7 +187,7 @@ namespace games.BattleForNiria.Client.Networking
                     OnRegistrationFaild(new RegistrationFailEventArgs(LocalizedData.GetString("Code.AuthenticationStrategy.UserWithMailExist"), RegistrationType.Application));
                     break;
 
-                case 10:
+                case (short)OperationReturnCode.InvalidClientVersion:
                     iPetLogger.Log(iPetLogger.LogTypes.Strategy, "The client version is invalid.");
                     OnInvalidClientVersion(EventArgs.Empty);
                     break;
@@ -203,7 +204,7 @@ namespace games.BattleForNiria.Client.Networking
             {
                 case 124:
                     object userSerial;
-                    if (operationResponse.Parameters.TryGetValue((byte)2, out userSerial))
+                    if (operationResponse.Parameters.TryGetValue((byte)CommonDataCodes.User, out userSerial))
                     {
                         UserDTO user = (UserDTO)userSerial;
 
@@ -232,7 +233,7 @@ namespace games.BattleForNiria.Client.Networking
                     break;
                 case 125:
                     object fastSyncUserSerial;
-                    if (operationResponse.Parameters.TryGetValue((byte)2, out fastSyncUserSerial))
+                    if (operationResponse.Parameters.TryGetValue((byte)CommonDataCodes.User, out fastSyncUserSerial))
                     {
                         UserDTO user = (UserDTO)fastSyncUserSerial;
 
@@ -244,7 +245,7 @@ namespace games.BattleForNiria.Client.Networking
                         SavesManager.SaveUser();
                     }
                     object dateTimeSerial;
-                    if (operationResponse.Parameters.TryGetValue((byte)4, out dateTimeSerial))
+                    if (operationResponse.Parameters.TryGetValue((byte)CommonDataCodes.Timestamp, out dateTimeSerial))
                     {
                         server.SetCurrentState(StateType.Authenticated);
                         DateTime datetime = DateTime.SpecifyKind((DateTime)(DateTimeDTO)dateTimeSerial, DateTimeKind.Utc);
@@ -257,7 +258,7 @@ namespace games.BattleForNiria.Client.Networking
                     }
                     break;
 
-                case 10:
+                case (short)OperationReturnCode.InvalidClientVersion:
                     iPetLogger.Log(iPetLogger.LogTypes.Strategy, "The client version is invalid.");
                     OnInvalidClientVersion(EventArgs.Empty);
                     break;
