@@ -73,19 +73,19 @@ namespace games.BattleForNiria.Client.Networking
 		const short StateChangedReturnCode = 12;
 		
 		/// <summary>
-		/// The product, bonus and news type values are cast from plain numbers, so they must stay
-		/// in step with the shared enum values.
+		/// The product type values are cast from plain numbers, so they must stay in step with the
+		/// shared enum values.
 		/// </summary>
 		const ProductType RealMoneyProductType = (ProductType)0;
 		const ProductType VirtualMoneyProductType = (ProductType)1;
 		
-		const BonusType RealMoneyBonusType = (BonusType)0;
-		const BonusType VirtualMoneyBonusType = (BonusType)1;
-		const BonusType ItemBonusType = (BonusType)2;
+		const BonusType RealMoneyBonusType = BonusType.RealMoney;
+		const BonusType VirtualMoneyBonusType = BonusType.VirtualMoney;
+		const BonusType ItemBonusType = BonusType.Item;
 		
-		const Games.BattleForNiria.Common.DataContracts.NewsType InfoNewsType = (Games.BattleForNiria.Common.DataContracts.NewsType)1;
-		const Games.BattleForNiria.Common.DataContracts.NewsType PromotionNewsType = (Games.BattleForNiria.Common.DataContracts.NewsType)2;
-		const Games.BattleForNiria.Common.DataContracts.NewsType UpdateNewsType = (Games.BattleForNiria.Common.DataContracts.NewsType)3;
+		const Games.BattleForNiria.Common.DataContracts.NewsType InfoNewsType = Games.BattleForNiria.Common.DataContracts.NewsType.Info;
+		const Games.BattleForNiria.Common.DataContracts.NewsType PromotionNewsType = Games.BattleForNiria.Common.DataContracts.NewsType.Promotion;
+		const Games.BattleForNiria.Common.DataContracts.NewsType UpdateNewsType = Games.BattleForNiria.Common.DataContracts.NewsType.Update;
 		#endregion Codes
 		
 		public CommonAuthorisedStrategy(PhotonServer photonServer): base(photonServer)
