@@ -40,7 +40,7 @@ namespace games.BattleForNiria.Client.Networking
             ProfileSetupStrategy profileSetup = new ProfileSetupStrategy(server);
             AuthenticationStrategy authentication = new AuthenticationStrategy(server);
             DisconnectedStrategy disconnections = new DisconnectedStrategy(server);
-            CommonAuthorisedStrategy petCreation = new CommonAuthorisedStrategy(server);
+            CommonAuthorisedStrategy commonAuthorised = new CommonAuthorisedStrategy(server);
             ChatStrategy chat = new ChatStrategy(server);
             SynchronizationStrategy sync = new SynchronizationStrategy(server);
             BattleStrategy battle = new BattleStrategy(server);
@@ -53,7 +53,7 @@ namespace games.BattleForNiria.Client.Networking
             strategies.Add(profileSetup.GetType(), profileSetup);
             strategies.Add(authentication.GetType(), authentication);
             strategies.Add(disconnections.GetType(), disconnections);
-            strategies.Add(petCreation.GetType(), petCreation);
+            strategies.Add(commonAuthorised.GetType(), commonAuthorised);
             strategies.Add(chat.GetType(), chat);
             strategies.Add(sync.GetType(), sync);
             strategies.Add(battle.GetType(), battle);
@@ -65,7 +65,7 @@ namespace games.BattleForNiria.Client.Networking
             disconnected.SetStrategies(new Strategy[] { disconnections });
             connected.SetStrategies(new Strategy[] { unathorized, authentication });
             authenticated.SetStrategies(new Strategy[] { profileSetup, sync });
-            synhronized.SetStrategies(new Strategy[] { petCreation, chat, battle, lab, shop, petUpdate, training });
+            synhronized.SetStrategies(new Strategy[] { commonAuthorised, chat, battle, lab, shop, petUpdate, training });
         }
         #endregion
 
