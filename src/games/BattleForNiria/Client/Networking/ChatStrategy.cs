@@ -127,12 +127,10 @@ namespace games.BattleForNiria.Client.Networking
 		void HandleChatMessageEvent (EventData eventData)
 		{
 			object value;
-			string nickname;
-			// The message body is read from the Text parameter, even though the local variable is
-			// called nickname.
+			string message;
 			if (eventData.Parameters.TryGetValue ((byte)CommonDataCodes.Text, out value))
 			{
-				nickname = (string)value;
+				message = (string)value;
 			}
 			else
 			{
@@ -140,7 +138,7 @@ namespace games.BattleForNiria.Client.Networking
 			}
 			
 			// The entry is built from the text alone, so no sender name travels with the message.
-			var messageEntry = new ChatMessageEntry(nickname);
+			var messageEntry = new ChatMessageEntry(message);
 			var eventArgs = new ChatMessageReceivedEventArgs(messageEntry);
 			OnChatMessageReceived(eventArgs);
 		}	
