@@ -32,8 +32,6 @@ namespace VK.VKApi
   /// </summary>
   public class VKAppParams
   {
-    private static Dictionary<string, int> ex;
-
     public VKAppParams(Dictionary<string, string> parameters)
     {
       foreach(KeyValuePair<string, string> pair in parameters)
