@@ -49,11 +49,9 @@ namespace games.BattleForNiria.Client.Networking
                 object timestamp;
                 if (operationResponse.Parameters.TryGetValue(ParameterCode.Timestamp, out timestamp))
                 {
-                    DateTimeDTO timestampVal = (DateTimeDTO) timestamp;
-                
                     // The timestamp is marked as UTC before it is wrapped back into a DTO for the
                     // event.
-                    timestampVal =
+                    DateTimeDTO timestampVal =
                         (DateTimeDTO)DateTime.SpecifyKind((DateTime)(DateTimeDTO)timestamp, DateTimeKind.Utc);
 
                     // The state changes only when both the pet and the timestamp are present.
