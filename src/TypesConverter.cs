@@ -442,9 +442,9 @@ public static class TypesConverter
 
             case ActionType.UseSkill:
                 {
-                    string itemId = (dto.ContextData[(byte)ContextDataParameters.SkillId] as GenericTypeDTO<string>);
+                    string skillId = (dto.ContextData[(byte)ContextDataParameters.SkillId] as GenericTypeDTO<string>);
                     int current = (int)(dto.ContextData[(byte)ContextDataParameters.CurrentProggress] as GenericTypeDTO<int>);
-                    quest.GetTaskByTargetId(itemId).CurrentProgress = current;
+                    quest.GetTaskByTargetId(skillId).CurrentProgress = current;
                 } break;
 
             case ActionType.KillMob:
