@@ -115,9 +115,8 @@ public class SyncManager : BaseGenericSingleton<SyncManager>
 
 	private void PetUpdateStrategy_ChestItemMounted(object sender, games.BattleForNiria.Client.Networking.HouseUpdatedEventArgs e)
 	{
-		// Double cast converts the item through object to ChestItem at runtime; it throws if the
-		// item is not a ChestItem.
-		Game.MyPet.MountItem(e.RoomIndex, e.SlotIndex, (ChestItem)(object)e.Item);
+		// The cast throws if the item is not a ChestItem.
+		Game.MyPet.MountItem(e.RoomIndex, e.SlotIndex, (ChestItem)e.Item);
 		
 		SavesManager.SavePet(e.ServerTimestamp);
 	}
