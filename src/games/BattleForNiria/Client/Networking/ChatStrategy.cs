@@ -27,28 +27,28 @@ namespace games.BattleForNiria.Client.Networking
 			base.HandleEvent (eventHandlingData);
 			switch (eventHandlingData.EventData.Code)
 			{
-				case (byte)EventCodes.EnterToChat :
+				case EventCodes.EnterToChat :
 				{
 					HandleEnterToChatEvent(eventHandlingData.EventData);
 					eventHandlingData.IsHandled = true;
 					break;
 				}
 				
-				case (byte)EventCodes.PetJoinChat :
+				case EventCodes.PetJoinChat :
 				{
 					HandlePetJoinChatEvent(eventHandlingData.EventData);
 					eventHandlingData.IsHandled = true;
 					break;
 				}
 				
-				case (byte)EventCodes.PetLeaveChat :
+				case EventCodes.PetLeaveChat :
 				{
 					HandlePetLeaveChatEvent(eventHandlingData.EventData);
 					eventHandlingData.IsHandled = true;
 					break;
 				}
 				
-				case (byte)EventCodes.ChatMessage :
+				case EventCodes.ChatMessage :
 				{
 					HandleChatMessageEvent(eventHandlingData.EventData);
 					eventHandlingData.IsHandled = true;
@@ -62,7 +62,7 @@ namespace games.BattleForNiria.Client.Networking
 			// An empty message is rejected here, before any operation is sent.
 			AssertUtils.NotEmpty(message, "message");
 			SendCustomOperation(
-				(byte)OperationCode.SendChatMessage, 
+				OperationCode.SendChatMessage, 
 				(byte)CommonDataCodes.Text, 
 				message);
 		}
@@ -72,7 +72,7 @@ namespace games.BattleForNiria.Client.Networking
 			// The locale is sent as given, with no check, so a null or empty value still reaches
 			// the server.
 			SendCustomOperation(
-				(byte)OperationCode.JoinChat,
+				OperationCode.JoinChat,
 				(byte)CommonDataCodes.Locale,
 				locale);
 		}
@@ -127,12 +127,10 @@ namespace games.BattleForNiria.Client.Networking
 		void HandleChatMessageEvent (EventData eventData)
 		{
 			object value;
-			string nickname;
-			// The message body is read from the Text parameter, even though the local variable is
-			// called nickname.
+			string message;
 			if (eventData.Parameters.TryGetValue ((byte)CommonDataCodes.Text, out value))
 			{
-				nickname = (string)value;
+				message = (string)value;
 			}
 			else
 			{
@@ -140,7 +138,7 @@ namespace games.BattleForNiria.Client.Networking
 			}
 			
 			// The entry is built from the text alone, so no sender name travels with the message.
-			var messageEntry = new ChatMessageEntry(nickname);
+			var messageEntry = new ChatMessageEntry(message);
 			var eventArgs = new ChatMessageReceivedEventArgs(messageEntry);
 			OnChatMessageReceived(eventArgs);
 		}	
